@@ -1,0 +1,5 @@
+public sealed class ExpressionNode : so
+{
+    public Jint.Parser.Ast.Expression SourceExpression;
+    public so Parent;
+}

@@ -1,0 +1,10 @@
+public abstract class StateSource
+{
+    public string Name = StringLookup.hcu(-1969046258);
+
+    public abstract qu CreateState();
+
+    protected StateSource()
+    {
+    }
+}
