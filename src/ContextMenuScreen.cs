@@ -60,16 +60,16 @@ public sealed class ContextMenuScreen : IScreen
             bounds = bounds.Translated(new Vector2(0, 56f));
         }
 
-        SceneRenderer.Quad(
+        SceneRenderer.DrawTextureInBounds(
             Assets.Textures.Pause.Background,
             Color.White,
             bounds);
 
-        SceneRenderer.Sprite(Assets.Textures.Pause.Title, bounds.Min + new Vector2(95f, 123f));
+        SceneRenderer.Draw(Assets.Textures.Pause.Title, bounds.Min + new Vector2(95f, 123f));
 
         // Resume's offset moves with the height (203 vs 146, a difference of 57) so it stays in
         // the top row whether or not the extra button exists.
-        if (PauseButton(LocalizationFactory.Get("pauseWindow", string.Empty).ToUpper(), bounds.Min + new Vector2(13f, _quitToMenu.HasValue() ? 203 : 146)))
+        if (PauseButton(LocalizationFactory.Make("pauseWindow", string.Empty).GetText().ToUpper(), bounds.Min + new Vector2(13f, _quitToMenu.HasValue() ? 203 : 146)))
         {
             // The else-chain lets at most one button fire per frame.
             Dismiss();
@@ -77,31 +77,31 @@ public sealed class ContextMenuScreen : IScreen
         }
         else
         {
-            if (PauseButton(LocalizationFactory.Get("settings", string.Empty).ToUpper(), bounds.Min + new Vector2(13f, 69f)))
+            if (PauseButton(LocalizationFactory.Make("settings", string.Empty).GetText().ToUpper(), bounds.Min + new Vector2(13f, 69f)))
             {
                 Dismiss();
                 _onSettingsPressed();
             }
             else
             {
-                if (PauseButton(LocalizationFactory.Get("quit", string.Empty).ToUpper(), bounds.Min + new Vector2(13f, 11f)))
+                if (PauseButton(LocalizationFactory.Make("quit", string.Empty).GetText().ToUpper(), bounds.Min + new Vector2(13f, 11f)))
                 {
                     Dismiss();
                     _quitToMap();
                 }
                 else
                 {
-                    if (_quitToMenu.HasValue() && PauseButton(LocalizationFactory.Get("quitToMainMenu", string.Empty).ToUpper(), bounds.Min + new Vector2(13f, 145f)))
+                    if (_quitToMenu.HasValue() && PauseButton(LocalizationFactory.Make("quitToMainMenu", string.Empty).GetText().ToUpper(), bounds.Min + new Vector2(13f, 145f)))
                     {
                         Dismiss();
-                        _quitToMenu.Value().Invoke();
+                        _quitToMenu.GetValue().Invoke();
                     }
                 }
             }
         }
         // && binds tighter than ||, so Escape closes the menu wherever the pointer is, while a
         // left click closes it only outside the box.
-        if (!bounds.Contains(Input.GetTouchPosition()) && Input.GetMouseButtonDown(InputButton.Left) || Input.GetKeyDown(SDL.SDL_Keycode.SDLK_ESCAPE))
+        if (!bounds.Contains(Input.MousePosition()) && Input.IsButtonPressed(InputButton.Left) || Input.IsKeyPressed(SDL.SDL_Keycode.SDLK_ESCAPE))
         {
             Dismiss();
         }
@@ -109,18 +109,18 @@ public sealed class ContextMenuScreen : IScreen
 
     private static void Dismiss()
     {
-        GameLogic.instance.DisplayPauseMenu();
+        GameLogic.Current.DisplayPauseMenu();
     }
 
     private bool PauseButton(string buttonName, Vector2 buttonPosition)
     {
-        var bounds = Bounds2.WithSize(buttonPosition, Assets.Textures.Pause.Button.pixelSize);
+        var bounds = Bounds2.WithSize(buttonPosition, Assets.Textures.Pause.Button.Size);
 
-        var tap = bounds.Contains(Input.GetTouchPosition());
+        var tap = bounds.Contains(Input.MousePosition());
 
-        SceneRenderer.Sprite(tap ? Assets.Textures.Pause.ButtonHover : Assets.Textures.Pause.Button, buttonPosition);
+        SceneRenderer.Draw(tap ? Assets.Textures.Pause.ButtonHover : Assets.Textures.Pause.Button, buttonPosition);
 
-        SceneRenderer.Text(
+        SceneRenderer.DrawText(
             buttonName, 
             bounds.Center + new Vector2(0f, -13f), 
             Assets.Fonts.Default,
@@ -141,7 +141,7 @@ public sealed class ContextMenuScreen : IScreen
 
         // A press counts only when the left button goes down in this frame while the pointer is
         // over the button.
-        return tap && Input.GetMouseButtonDown(InputButton.Left);
+        return tap && Input.IsButtonPressed(InputButton.Left);
     }
 
 }

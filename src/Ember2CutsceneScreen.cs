@@ -155,7 +155,7 @@ public sealed class Ember2CutsceneScreen : IScreen
     /// </summary>
     public static void DrawSelectionMenu(CampaignItem campaign, Vector2 position, float deltaTime, bool allowSelection)
     {
-        SceneRenderer.DrawStretched(Assets.Textures.Terminal.BlackScreen, Color.White, position + new Vector2(-21f, -21f), new Vector2(1481f, 917f));
+        SceneRenderer.DrawScaled(Assets.Textures.Terminal.BlackScreen, Color.White, position + new Vector2(-21f, -21f), new Vector2(1481f, 917f));
         PerformTerminalTextInternal(1f, position, deltaTime);
 
         if (allowSelection)
@@ -164,28 +164,28 @@ public sealed class Ember2CutsceneScreen : IScreen
             {
                 // This is passed as hasBeenCompleted, so the button is clickable only once the
                 // save marks this conversation finished. Otherwise it draws disabled.
-                bool hovering = GameLogic.Current.Save.IsVignetteFinished(campaign.VignetteId, 0);
-                if (PerformTerminalOption(LocalizationFactory.Get(StringLookup.Get(-1969089898), string.Empty).Resolve(), position + new Vector2(230f, 451f), hovering))
+                bool hovering = GameLogic.Current.SaveFile.IsVignetteFinished(campaign.VignetteId, 0);
+                if (PerformTerminalOption(LocalizationFactory.Make(StringLookup.Get(-1969089898), string.Empty).GetText(), position + new Vector2(230f, 451f), hovering))
                 {
                     GameLogic.Current.EnqueueScreen(new Ember2CutsceneScreen(campaign.VignetteId, 0, position, true, false, EmptyHolder.None));
                 }
             }
             else
             {
-                SceneRenderer.DrawTexture(Assets.Textures.Terminal.ButtonLocked, position + new Vector2(230f, 451f));
+                SceneRenderer.Draw(Assets.Textures.Terminal.ButtonLocked, position + new Vector2(230f, 451f));
             }
 
             if (campaign.CanPlaySecondMission())
             {
-                bool hovering = GameLogic.Current.Save.IsVignetteFinished(campaign.VignetteId, 1);
-                if (PerformTerminalOption(LocalizationFactory.Get(StringLookup.Get(-1969089878), string.Empty).Resolve(), position + new Vector2(230f, 389f), hovering))
+                bool hovering = GameLogic.Current.SaveFile.IsVignetteFinished(campaign.VignetteId, 1);
+                if (PerformTerminalOption(LocalizationFactory.Make(StringLookup.Get(-1969089878), string.Empty).GetText(), position + new Vector2(230f, 389f), hovering))
                 {
                     GameLogic.Current.EnqueueScreen(new Ember2CutsceneScreen(campaign.VignetteId, 1, position, true, false, EmptyHolder.None));
                 }
             }
             else
             {
-                SceneRenderer.DrawTexture(Assets.Textures.Terminal.ButtonLocked, position + new Vector2(230f, 389f));
+                SceneRenderer.Draw(Assets.Textures.Terminal.ButtonLocked, position + new Vector2(230f, 389f));
             }
         }
     }
@@ -237,7 +237,7 @@ public sealed class Ember2CutsceneScreen : IScreen
         float half = Utility.Remap(flickerFadeIn, 0f, 1f, -627f, 0f);
 
         SceneRenderer.DrawTextureInBounds(Assets.Textures.Terminal.Panel, Color.White, Bounds2.WithSize(position, new Vector2(1332f + half * 1.07f, 896f)));
-        SceneRenderer.DrawTexture(Assets.Textures.Terminal.Title, position + new Vector2(28f, 20f));
+        SceneRenderer.Draw(Assets.Textures.Terminal.Title, position + new Vector2(28f, 20f));
 
         SceneRenderer.DrawTextureColored(Assets.Textures.Terminal.ScanlineBright, Color.White.WithAlpha(flickerFadeIn), position + new Vector2(664f + half, -16f));
         SceneRenderer.DrawTextureColored(Assets.Textures.Terminal.ScanlineSlow, Color.White.WithAlpha((1f - flickerFadeIn) * (0.4f + 0.1f * (float)Math.Cos(totalWaveTime))), position + new Vector2(664f + half, -16f));
@@ -261,15 +261,15 @@ public sealed class Ember2CutsceneScreen : IScreen
         // Button: hovered / not hovered
         if (!hasBeenCompleted)
         {
-            SceneRenderer.DrawTexture(Assets.Textures.Terminal.ButtonDisabled, position);
+            SceneRenderer.Draw(Assets.Textures.Terminal.ButtonDisabled, position);
         }
         else if (hovering)
         {
-            SceneRenderer.DrawTexture(Assets.Textures.Terminal.ButtonHover, position);
+            SceneRenderer.Draw(Assets.Textures.Terminal.ButtonHover, position);
         }
         else
         {
-            SceneRenderer.DrawTexture(Assets.Textures.Terminal.ButtonAvailable, position);
+            SceneRenderer.Draw(Assets.Textures.Terminal.ButtonAvailable, position);
         }
 
         // Centered text
@@ -369,13 +369,13 @@ public sealed class Ember2CutsceneScreen : IScreen
             }
 
             ScreenUpdateVignetteTerminal(1f - percent);
-            SceneRenderer.DrawStretched(Assets.Textures.Terminal.BlackScreen, Color.White, tempBasePosition + new Vector2(-21f, -21f), new Vector2(1481f, 917f));
+            SceneRenderer.DrawScaled(Assets.Textures.Terminal.BlackScreen, Color.White, tempBasePosition + new Vector2(-21f, -21f), new Vector2(1481f, 917f));
             PerformTerminalTextInternal(isDlcCampaignEnding ? 0f : percent, tempBasePosition, deltaTime);
             return;
         }
 
         ScreenUpdateVignetteTerminal(1f);
-        SceneRenderer.DrawStretched(Assets.Textures.Terminal.BlackScreen, Color.White, basePosition + new Vector2(-21f, -21f), new Vector2(1481f, 917f));
+        SceneRenderer.DrawScaled(Assets.Textures.Terminal.BlackScreen, Color.White, basePosition + new Vector2(-21f, -21f), new Vector2(1481f, 917f));
         PerformTerminalTextInternal(0f, basePosition, deltaTime);
         #endregion
 
@@ -454,7 +454,7 @@ public sealed class Ember2CutsceneScreen : IScreen
                 SceneRenderer.DrawTextureColored(Assets.Textures.Terminal.ChoiceMarker, Color.FromHex(0xFFAE00), basePosition + new Vector2(1330f, 459f));
             }
 
-            SceneRenderer.DrawTexture(Assets.Textures.Terminal.CaptionSpeaker, basePosition + new Vector2(619f, 2f));
+            SceneRenderer.Draw(Assets.Textures.Terminal.CaptionSpeaker, basePosition + new Vector2(619f, 2f));
         };
 
         #region Vignette Text
@@ -547,7 +547,7 @@ public sealed class Ember2CutsceneScreen : IScreen
         {
             if (conversationIndex == guidedPartToShow.Count - 1)
             {
-                GameLogic.Current.Save.SetVignetteFinished(vignette, conversation);
+                GameLogic.Current.SaveFile.SetVignetteFinished(vignette, conversation);
                 FreeSound();
                 // Prevents the next-line sound after the last entry.
                 wasHandledThisFrame = false;
@@ -648,7 +648,7 @@ public sealed class Ember2CutsceneScreen : IScreen
         if (displayedTextIndex >= fullTextForCurrentPart.Length - 2)
         {
             Vector2 position = new Vector2(2596f, 262f + (float)Math.Abs(Math.Cos(accumulatedDeltaTime / terminalEffectQuickness * 2f * (float)Math.PI)) * 20f);
-            SceneRenderer.DrawTexture(Assets.Textures.Terminal.CaretWhite, position);
+            SceneRenderer.Draw(Assets.Textures.Terminal.CaretWhite, position);
         }
 
         Vector2 textPosition = new Vector2(1884f, 1506f);
@@ -667,7 +667,7 @@ public sealed class Ember2CutsceneScreen : IScreen
                 // is not called on this path.
                 if (conversationIndex == (guidedPartToShow.Count - 1))
                 {
-                    GameLogic.Current.Save.SetVignetteFinished(vignette, conversation);
+                    GameLogic.Current.SaveFile.SetVignetteFinished(vignette, conversation);
 
                     GameLogic.Current.GoToMainMenu();
                     GameLogic.Current.EnqueueScreen(new EndScreen());

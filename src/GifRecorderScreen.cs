@@ -221,7 +221,7 @@ public sealed class GifRecorderScreen : IScreen
 		// The real frame time is ignored. Every call advances by exactly one gif frame (1/30 s),
 		// so the animation timing in the file does not depend on how fast the screen renders.
 		delta = 1f / TicksPerSecondRecording;
-		SolveResult puzzle = Puzzles.Get(SolutionData.GetPuzzleId());
+		Puzzle puzzle = Puzzles.Get(SolutionData.GetPuzzleId());
 
 		var transform = Matrix4.CreateProjection(_bounds.Size, Renderer.IsFlipped()) * Matrix4.CreateTranslation(-_bounds.Min);
 		using (RenderStack.Push(_frameTarget.GetTarget(), transform, Matrix4.Identity()))
@@ -258,16 +258,16 @@ public sealed class GifRecorderScreen : IScreen
 			SceneRenderer.Draw(Assets.Textures.Interface.GifBackground, Vector2.Zero);
 
 			// Draw the screenshot.
-			SceneRenderer.DrawTinted(_userInterfaceTarget.GetTarget().Texture, Color.White, new Vector2(22f, 107f));
+			SceneRenderer.DrawTextureColored(_userInterfaceTarget.GetTarget().Texture, Color.White, new Vector2(22f, 107f));
 			DrawLabel(TextFormatter.Normalize(Utility.PrintWrap("«" + string.Format("{0}~{1}", puzzle.Name, puzzle.Description))), new Vector2(400f, 82f), Assets.Fonts.BitFont, Color.FromHex(0x6F6C7A), TextAlignment.Center, 700f);
 
 			// Draw the reference amounts.
 			bool isSimulationScored = puzzle.Type == PuzzleType.Normal;
-			string cycles = (string)(isSimulationScored ? ScoreManager.ScoreLabel : LocalizationFactory.Translate("STEPS", string.Empty));
+			string cycles = (string)(isSimulationScored ? ScoreManager.ScoreLabel : LocalizationFactory.Make("STEPS", string.Empty));
 			// Unscored puzzles show translated step, size and operation captions, with the
 			// fallback values below.
-			string size = (string)(isSimulationScored ? ScoreManager.BestLabel : LocalizationFactory.Translate(StringLookup.Get(-1969046946), string.Empty));
-			string activity = (string)(isSimulationScored ? ScoreManager.PlaceholderText : LocalizationFactory.Translate("OPERATIONS", string.Empty));
+			string size = (string)(isSimulationScored ? ScoreManager.BestLabel : LocalizationFactory.Make(StringLookup.Get(-1969046946), string.Empty));
+			string activity = (string)(isSimulationScored ? ScoreManager.PlaceholderText : LocalizationFactory.Make("OPERATIONS", string.Empty));
 			int cyclesResult = isSimulationScored ? SolutionData.Statistics[ScoreMetric.Cycles] : FallbackCycles;
 			int sizeResult = isSimulationScored ? SolutionData.Statistics[ScoreMetric.Size] : FallbackSize;
 			int activityResult = isSimulationScored ? SolutionData.Statistics[ScoreMetric.Activity] : FallbackActivity;
@@ -303,16 +303,16 @@ public sealed class GifRecorderScreen : IScreen
 
 		// Draw the recording window.
 		Texture gifTexture = Assets.Textures.Screens.GifFrame;
-		Bounds2 gifBounds = Input.GetScreenBounds();
+		Bounds2 gifBounds = Input.ScreenBounds();
 		Vector2 gifPosition = gifBounds.GetPositionForCentering(gifTexture.Size);
 		SceneRenderer.Draw(gifTexture, gifPosition);
 		DrawLabel(TextFormatter.Normalize(Utility.PrintWrap("«" + string.Format("{0}~{1}", puzzle.Name, puzzle.Description))), gifPosition + new Vector2(795f, 1160f), Assets.Fonts.Medium, TextTiming.HeadlineColor);
-		DrawLabel(LocalizationFactory.Translate(StringLookup.Get(-1969092839), string.Empty).GetText(), gifPosition + new Vector2(795f, 1203f), Assets.Fonts.Small, PuzzleCompletionScreen.TextColor);
+		DrawLabel(LocalizationFactory.Make(StringLookup.Get(-1969092839), string.Empty).GetText(), gifPosition + new Vector2(795f, 1203f), Assets.Fonts.Small, PuzzleCompletionScreen.TextColor);
 
 		// Draw the button.
-		var buttonExit = _isFinished ? LocalizationFactory.Translate(StringLookup.Get(-1969092816), string.Empty) : LocalizationFactory.Translate(StringLookup.Get(-1969092803), string.Empty);
+		var buttonExit = _isFinished ? LocalizationFactory.Make(StringLookup.Get(-1969092816), string.Empty) : LocalizationFactory.Make(StringLookup.Get(-1969092803), string.Empty);
 		// Escape closes the screen the same way as the button.
-		if (UiButton.Create(buttonExit, gifPosition + new Vector2(558f, 79f), new Vector2(476f, 80f), false).WasClicked(true, true) || Input.WasKeyPressed(SDL.SDL_Keycode.SDLK_ESCAPE))
+		if (UiButton.Create(buttonExit, gifPosition + new Vector2(558f, 79f), new Vector2(476f, 80f), false).WasClicked(true, true) || Input.IsKeyPressed(SDL.SDL_Keycode.SDLK_ESCAPE))
 		{
 			Close();
 		}
@@ -321,7 +321,7 @@ public sealed class GifRecorderScreen : IScreen
 		SceneRenderer.DrawScaled(_frameTarget.GetTarget().Texture, Color.White, gifPosition + new Vector2(86f, 280f), _bounds.Size * 0.5467f);
 
 		// Orders are shown counting from 1.
-		string headlineText = _isFinished ? LocalizationFactory.Translate(StringLookup.Get(-1969092721), string.Empty).GetText() : string.Format(LocalizationFactory.Translate(StringLookup.Get(-1969092671), string.Empty).GetText(), _simulationOrder + 1);
+		string headlineText = _isFinished ? LocalizationFactory.Make(StringLookup.Get(-1969092721), string.Empty).GetText() : string.Format(LocalizationFactory.Make(StringLookup.Get(-1969092671), string.Empty).GetText(), _simulationOrder + 1);
 		DrawLabel(headlineText, gifPosition + new Vector2(794f, 214f), Assets.Fonts.Subheader, TextTiming.HeadlineColor);
 	}
 
@@ -513,7 +513,7 @@ public sealed class GifRecorderScreen : IScreen
 	/// <param name="hiddenEntities">The entities that are drawn outside of a visible host.</param>
 	private void DetachedDrawSimulation(float delta, List<EntityID> hiddenEntities)
 	{
-		SolveResult puzzle = Puzzles.Get(SolutionData.GetPuzzleId());
+		Puzzle puzzle = Puzzles.Get(SolutionData.GetPuzzleId());
 		_frameRemainder += delta;
 		// _frame counts 1/30 s ticks for looping sprites, and the remainder carries over to the
 		// next call.
@@ -555,7 +555,7 @@ public sealed class GifRecorderScreen : IScreen
 				SceneRenderer.State().Parameters.Y = 0f;
 			}
 
-			SceneRenderer.DrawTinted(target.Texture, puzzle.BackgroundTint, _bounds.BottomLeft);
+			SceneRenderer.DrawTextureColored(target.Texture, puzzle.BackgroundTint, _bounds.BottomLeft);
 		}
 
 		DrawSimulationTeamBackgrounds(false);
@@ -777,7 +777,7 @@ public sealed class GifRecorderScreen : IScreen
 					}
 					else
 					{
-						labelText = Utility.PrintWrap(GameLogic.Current.Profile.GetName());
+						labelText = Utility.PrintWrap(GameLogic.Current.SaveFile.GetName());
 					}
 
 					labelText = labelText.ToUpperInvariant();
@@ -803,7 +803,7 @@ public sealed class GifRecorderScreen : IScreen
 				Maybe<string> scenarioLabel = _sim.GetScenario().GetHostLabel(host, false);
 				// A label supplied by the scenario replaces the chosen text and is fitted by
 				// FitText.
-				scenarioLabel.Apply(text => labelText = FitText(text));
+				scenarioLabel.IfSome(text => labelText = FitText(text));
 				if (SolutionData.GetPuzzleId() == Puzzles.TargetHost && !host.IsCompact)
 				{
 					limit = 210f;
@@ -1068,7 +1068,7 @@ public sealed class GifRecorderScreen : IScreen
 					int stepFrame = (int)Math.Floor((_elapsedTime - _lastFrameTime) * 30f);
 					ExaSpriteSet sprites = ExaSprites.Get(exa, teamTint);
 					Texture[] frames = sprites.Idle;
-					Maybe<Texture[]> effect = (Maybe<Texture[]>)EmptyHolder.Empty;
+					Maybe<Texture[]> effect = (Maybe<Texture[]>)EmptyHolder.None;
 					Vector2 effectOffset = Vector2.Zero;
 					int animationLength = 0;
 					bool loops = false;
@@ -1250,7 +1250,7 @@ public sealed class GifRecorderScreen : IScreen
 					TextFont pixelFont = GameConstants.LabelFont();
 					TextFont pixelFont2 = Assets.Fonts.Tiny;
 					string text = Utility.PrintWrap(entity.GetDisplayName(CurrentTeam()));
-					Maybe<string> characters = (Maybe<string>)EmptyHolder.Empty;
+					Maybe<string> characters = (Maybe<string>)EmptyHolder.None;
 					if (exa != null && exa.LastValue.HasValue())
 					{
 						ExaValue exaValue = exa.LastValue.GetValue();
@@ -1327,12 +1327,12 @@ public sealed class GifRecorderScreen : IScreen
 					}
 
 					// Draw a slim transparent box behind the name.
-					SceneRenderer.DrawRectangle(Color.Black.WithAlpha(0.6f), textBounds.Expanded(16f, 0f));
+					SceneRenderer.DrawQuad(Color.Black.WithAlpha(0.6f), textBounds.Expanded(16f, 0f));
 					DrawLabel(text, offset2, GameConstants.LabelFont(), Color.White);
 
 					if (isLocked)
 					{
-						SceneRenderer.DrawTinted(Assets.Textures.Interface.LockIcon, Color.White, textBounds.GetEdgePosition(Direction.Top) + new Vector2(-15f, 6f));
+						SceneRenderer.DrawTextureColored(Assets.Textures.Interface.LockIcon, Color.White, textBounds.GetEdgePosition(Direction.Top) + new Vector2(-15f, 6f));
 					}
 
 					if (characters.HasValue())
@@ -1377,7 +1377,7 @@ public sealed class GifRecorderScreen : IScreen
 				Bounds2 textBounds = SceneRenderer.MeasureText(firstLine, startOffset, GameConstants.LabelFont(), TextAlignment.Center, 1f, 0.6f, float.MaxValue, float.MaxValue);
 
 				// Draw a slim transparent box behind the name.
-				SceneRenderer.DrawRectangle(Color.Black.WithAlpha(0.6f), textBounds.Expanded(11f, 9f, 0f, 0f));
+				SceneRenderer.DrawQuad(Color.Black.WithAlpha(0.6f), textBounds.Expanded(11f, 9f, 0f, 0f));
 				DrawLabel(firstLine, startOffset, GameConstants.LabelFont(), Color.White);
 
 				// Draw the value on the bottom.
@@ -1452,7 +1452,7 @@ public sealed class GifRecorderScreen : IScreen
 			for (int i = 0; i < points.Length - 1; i++)
 			{
 				float progress = i / (float)(points.Length - 1);
-				float alpha = Utility.Saturate(1f - Math.Abs(progress - current));
+				float alpha = Utility.Clamp01(1f - Math.Abs(progress - current));
 				Color color = Color.White.WithAlpha(alpha);
 				Vector2 start = points[i];
 				Vector2 end = points[i + 1];
@@ -1685,7 +1685,7 @@ public sealed class GifRecorderScreen : IScreen
 			{
 				bool isRed = (object)_sim.Teams[Team.Red].Process == host;
 				Vector2 noticePosition = hostPosition + (isRed ? new Vector2(115f, -29f) : new Vector2(111f, -28f));
-				string notice = (string)LocalizationFactory.Translate(StringLookup.Get(-1969092678), string.Empty);
+				string notice = (string)LocalizationFactory.Make(StringLookup.Get(-1969092678), string.Empty);
 				DrawTransformedLabel(notice, noticePosition + new Vector2(170f, 87f), Assets.Fonts.Notice, Color.FromHex(0x85CBE2), EditorScreen.ViewDown);
 			}
 
@@ -1815,7 +1815,7 @@ public sealed class GifRecorderScreen : IScreen
 	private void DrawTileOverlay(Texture image, Color color, Index2 position)
 	{
 		Vector2 pixelPosition = InternalPositionToScreenSpace(position);
-		SceneRenderer.DrawTinted(image, color, pixelPosition);
+		SceneRenderer.DrawTextureColored(image, color, pixelPosition);
 	}
 
 	/// <summary>
@@ -1960,7 +1960,7 @@ public sealed class GifRecorderScreen : IScreen
 	/// <param name="position">The position to draw at.</param>
 	/// <param name="scale">The scale of the icon.</param>
 	/// <param name="highlight">The highlight amount.</param>
-	private void DrawFile(SolveResult puzzle, SimFile file, Vector2 position, float scale, float highlight)
+	private void DrawFile(Puzzle puzzle, SimFile file, Vector2 position, float scale, float highlight)
 	{
 		Texture background;
 		Color color;

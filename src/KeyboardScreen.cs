@@ -3,9 +3,9 @@ using System.Runtime.InteropServices;
 // Screen that waits until a keyboard key is pressed.
 public sealed class KeyboardScreen : IScreen
 {
-	public readonly am<SDL2.SDL.bcd> Keyboard;
+	public readonly am<SDL2.SDL.SDL_Keycode> Keyboard;
 
-	public KeyboardScreen(am<SDL2.SDL.bcd> keyboard)
+	public KeyboardScreen(am<SDL2.SDL.SDL_Keycode> keyboard)
 	{
 		this.Keyboard = keyboard;
 	}
@@ -23,8 +23,8 @@ public sealed class KeyboardScreen : IScreen
 	// Check keyboard input and translate to action invokation.
 	public void Update(float __)
 	{
-		if (Input.bia(SDL2.SDL.bcd.SDLK_ESCAPE))
-			GameLogic.jdb.jfn();
+		if (Input.IsKeyPressed(SDL2.SDL.SDL_Keycode.SDLK_ESCAPE))
+			GameLogic.Current.ChangeScreen(Transitions.Out, Transitions.In);
 		else
 		{
 			int keyCount;
@@ -35,13 +35,13 @@ public sealed class KeyboardScreen : IScreen
 			{
 				if (keyStates[scancode] > 0)
 				{
-					SoundPlayer.bpi(Assets.boa.mxq, 1f);
+					SoundPlayer.Play(Assets.Sounds.Click, 1f);
 
-					am<SDL2.SDL.bcd> eventPool = Keyboard;
-					SDL2.SDL.bcd pressed_key = SDL2.SDL.SDL_GetKeyFromScancode((SDL2.SDL.bcf)scancode);
+					am<SDL2.SDL.SDL_Keycode> eventPool = Keyboard;
+					SDL2.SDL.SDL_Keycode pressed_key = SDL2.SDL.SDL_GetKeyFromScancode((SDL2.SDL.SDL_Scancode)scancode);
 					eventPool.bnk(pressed_key);
 
-					GameLogic.jdb.jfn();
+					GameLogic.Current.ChangeScreen(Transitions.Out, Transitions.In);
 				}
 			}
 		}

@@ -4,8 +4,10 @@ internal sealed class RegressionChecks {
 		CheckSimMath();
 	}
 	private static void Check(bool condition) {
+		if (!condition) throw new InvalidStateException("Regression check failed.");
 	}
 	private static void CheckEqual(object actual, object expected) {
+		if (!Equals(actual, expected)) throw new InvalidStateException($"Regression check failed: {actual} is not {expected}.");
 	}
 	private static void CheckWriterReader() {
 		qh writer = new qh();
@@ -16,7 +18,7 @@ internal sealed class RegressionChecks {
 		writer.fpg(-5);
 		writer.fpj(6ul);
 		writer.fpl(-7f);
-		writer.fpm(StringLookup.hcu(-1969180232));
+		writer.fpm(StringLookup.Get(-1969180232));
 		fo reader = new fo(writer.fpd());
 		{
 			Check(1 == reader.dih());
@@ -26,7 +28,7 @@ internal sealed class RegressionChecks {
 			Check(-5 == reader.dik());
 			Check(6ul == reader.din());
 			Check(-7f == reader.dip());
-			Check(StringLookup.hcu(-1969180232) == reader.diq());
+			Check(StringLookup.Get(-1969180232) == reader.diq());
 		}
 	}
 	private static void CheckSimMath() {

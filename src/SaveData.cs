@@ -33,6 +33,7 @@ public sealed class SaveData
     private static readonly string AutoSaveKey = "Skip3DSolveScreen";
     private static readonly string LevelKey = "MeasurementSystem";
     public static readonly string HistoryKey = "AlienLeaderboard";
+    private static readonly string VignetteFinishedKey = "Vignette/{0}/{1}";
 
     /// <summary>
     /// The id is generated once, with length argument 18, and written back, so later calls return
@@ -41,12 +42,12 @@ public sealed class SaveData
     public string GetUserId()
     {
         var n = Config.GetValue(UserIdKey);
-        if (!n.Any)
+        if (!n.HasValue())
         {
             n = Utility.GetRandomName(GameConstants.Random, 18);
-            Config.SetValue(UserIdKey, n.Value);
+            Config.SetValue(UserIdKey, n.GetValue());
         }
-        return n.Value;
+        return n.GetValue();
     }
 
     /// <summary>
@@ -97,7 +98,7 @@ public sealed class SaveData
         }
         // Any stored Cycles metric marks the puzzle solved, so ClearMetric on Cycles also unmarks
         // it unless the solved flag was written.
-        return GetMetric(puzzle, ScoreMetric.Cycles).Any;
+        return GetMetric(puzzle, ScoreMetric.Cycles).HasValue();
     }
 
     public Maybe<uint> GetUintRecord(Puzzle puzzle)
@@ -140,7 +141,7 @@ public sealed class SaveData
         var dc = Config.GetValue(DifficultyCategoriesKey);
         // Entries are trimmed, so a stored "a, b" reads back as "a" and "b". A tag holding a comma
         // comes back split in two, because SetTags joins without escaping.
-        return !dc.Any ? new string[0] : (from x in dc.Value.Split(',') select x.Trim()).ToArray();
+        return !dc.HasValue() ? new string[0] : (from x in dc.GetValue().Split(',') select x.Trim()).ToArray();
     }
 
     public void SetTags(string[] value)
@@ -154,8 +155,8 @@ public sealed class SaveData
         // category are stored under separate keys.
         string key = string.Format(CategoryPuzzlesKey, category, genericPuzzle ? 0 : 1);
         var pl = Config.GetValue(key);
-        if (!pl.Any) return new int[0];
-        return (from n in pl.Value.Split(',') select int.Parse(n)).ToArray();
+        if (!pl.HasValue()) return new int[0];
+        return (from n in pl.GetValue().Split(',') select int.Parse(n)).ToArray();
     }
 
     public void SetIntList(string category, bool genericPuzzle, int[] value)
@@ -279,5 +280,15 @@ public sealed class SaveData
         // Produces the same "a,b;c,d" layout that GetHistory splits.
         var token = string.Join(";", value.Select(item => $"{item.Item1},{item.Item2}"));
         Config.SetValue(HistoryKey, token);
+    }
+
+    public bool IsVignetteFinished(string vignetteId, int conversation)
+    {
+        return Config.GetValueAs<bool>(bool.TryParse, string.Format(VignetteFinishedKey, vignetteId, conversation)).Else(false);
+    }
+
+    public void SetVignetteFinished(string vignetteId, int conversation)
+    {
+        Config.SetValue(string.Format(VignetteFinishedKey, vignetteId, conversation), true.ToString());
     }
 };

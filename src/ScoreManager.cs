@@ -17,9 +17,9 @@ public sealed class ScoreManager
         Initialize();
     }
 
-    public static readonly LocString ScoreLabel = LocalizationFactory.Loc("MsgCrashSatisfyingMinimum", string.Empty);
-    public static readonly LocString BestLabel = LocalizationFactory.Loc("MsgCompleteInNFewerCycles", string.Empty);
-    public static readonly LocString PlaceholderText = LocalizationFactory.Loc("ClickForSolutions", string.Empty);
+    public static readonly LocString ScoreLabel = LocalizationFactory.Make("MsgCrashSatisfyingMinimum", string.Empty);
+    public static readonly LocString BestLabel = LocalizationFactory.Make("MsgCompleteInNFewerCycles", string.Empty);
+    public static readonly LocString PlaceholderText = LocalizationFactory.Make("ClickForSolutions", string.Empty);
 
     public static readonly ScoreMetric[] Metrics = new ScoreMetric[]
     {
@@ -52,7 +52,7 @@ public sealed class ScoreManager
             int num;
             if (scores.TryGetValue(scoreCategory, out num))
             {
-                bestSolution.Scores[scoreCategory] = num;
+                bestSolution.Statistics[scoreCategory] = num;
                 continue;
             }
             throw new InvalidStateException($"scores doesn't contain {scoreCategory}");
@@ -66,11 +66,11 @@ public sealed class ScoreManager
             {
                 // Keeps the lower of the new and stored value. With nothing stored, int.MaxValue
                 // lets the new score win. For example, new 40 against stored 35 keeps 35.
-                int num2 = Math.Min(scores[scoreCategory2], GameLogic.Game.SaveFile.GetMetric(bestSolution.GetPuzzle(), scoreCategory2).Else(2147483647));
-                GameLogic.Game.SaveFile.SetMetric(bestSolution.GetPuzzle(), scoreCategory2, num2);
+                int num2 = Math.Min(scores[scoreCategory2], GameLogic.Current.SaveFile.GetMetric(bestSolution.GetPuzzle(), scoreCategory2).Else(2147483647));
+                GameLogic.Current.SaveFile.SetMetric(bestSolution.GetPuzzle(), scoreCategory2, num2);
             }
 
-            var cdl = ScoreManager.GetCategoryDataLeaderboard(GameLogic.Game.SaveFile.GetUserId());
+            var cdl = ScoreManager.GetCategoryDataLeaderboard(GameLogic.Current.SaveFile.GetUserId());
             var dictionary2 = new Dictionary<string, string>();
             foreach (var category in ScoreManager.Metrics)
             {
@@ -79,21 +79,21 @@ public sealed class ScoreManager
                     scores[category].ToString();
             }
 
-            GameLogic.Game.PastLeaderboardClient.SaveScores(cdl, dictionary2, _ => { }, () => { });
-            GameLogic.Game.StarryPastLeaderboardClient.SubmitScore(bestSolution.GetPuzzle().ID, scores[ScoreMetric.Cycles], scores[ScoreMetric.Size], scores[ScoreMetric.Activity]);
+            GameLogic.Current.PastLeaderboardClient.SaveScores(cdl, dictionary2, _ => { }, () => { });
+            GameLogic.Current.StarryPastLeaderboardClient.SubmitScore(bestSolution.GetPuzzle().ID, scores[ScoreMetric.Cycles], scores[ScoreMetric.Size], scores[ScoreMetric.Activity]);
         }
 
         // Without updatePerks, a tracked puzzle is only flagged solved and no metric is touched.
         if (!updatePerks && q.Status != SolveStatus.None)
         {
-            GameLogic.Game.SaveFile.MarkSolved(bestSolution.GetPuzzle());
+            GameLogic.Current.SaveFile.MarkSolved(bestSolution.GetPuzzle());
         }
 
         // Puzzles with status None never get metrics. Their q.Record overwrites the stored uint
         // record every time.
         if (q.Status == SolveStatus.None)
         {
-            GameLogic.Game.SaveFile.SetUintRecord(bestSolution.GetPuzzle(), q.Record);
+            GameLogic.Current.SaveFile.SetUintRecord(bestSolution.GetPuzzle(), q.Record);
         }
     }
 
@@ -102,7 +102,7 @@ public sealed class ScoreManager
         // The key is the puzzle ID and metric number, for example "12:0", with ":suffix" appended
         // when the puzzle has a variant.
         var str = $"{puzzle.ID}:{(int)category}";
-        Puzzles.Has(puzzle).Variant.ValueOr(suffix => { str = $"{str}:{suffix}"; });
+        Puzzles.Has(puzzle).Variant.IfSome(suffix => { str = $"{str}:{suffix}"; });
         return str;
     }
 
@@ -135,7 +135,7 @@ public sealed class ScoreManager
             d[str2] = string.Empty;
         }
 
-        GameLogic.Game.PastLeaderboardClient.SaveScores(ctd, d, LeaderboardScoresRetrieved, () => { });
+        GameLogic.Current.PastLeaderboardClient.SaveScores(ctd, d, LeaderboardScoresRetrieved, () => { });
     }
 
     public Dictionary<ScoreMetric, MetricScore> GetMetricScores(Puzzle puzzle,
@@ -156,13 +156,13 @@ public sealed class ScoreManager
         var g = new MetricScore();
         g.Category = scoreCategory;
         g.Name = GetScoreKey(puzzle, scoreCategory);
-        g.AllScores = EmptyHolder.Empty;
-        if (solution.Any)
+        g.AllScores = EmptyHolder.None;
+        if (solution.HasValue())
         {
-            g.Result = DictionaryHelper.GetValueOrNull(solution.Value.Scores, scoreCategory);
+            g.Result = DictionaryHelper.GetValueOrNull(solution.GetValue().Statistics, scoreCategory);
         }
 
-        g.Best = GameLogic.Game.SaveFile.GetMetric(puzzle, scoreCategory);
+        g.Best = GameLogic.Current.SaveFile.GetMetric(puzzle, scoreCategory);
         // The text is "score,count,count,...". The first number becomes Score and the rest are
         // scaled by their maximum. For example, "50,2,4,1" gives Score 50 and Percentile [0.5, 1,
         // 0.25]. Any parse failure leaves AllScores as EmptyHolder.Empty.

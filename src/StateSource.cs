@@ -1,6 +1,6 @@
 public abstract class StateSource
 {
-    public string Name = StringLookup.hcu(-1969046258);
+    public string Name = StringLookup.Get(-1969046258);
 
     public abstract qu CreateState();
 

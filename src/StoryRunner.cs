@@ -178,7 +178,7 @@ public sealed class OperandAccessor
             }
         }
 
-        return EmptyHolder.Nothing;
+        return EmptyHolder.None;
     }
 
     /// <summary>
@@ -251,7 +251,7 @@ public sealed class OperandAccessor
             {
                 fileIndex = 1;
             }
-            if (!DictionaryHelper.TryGetValue<SimFile>(this.exa.file, out var file))
+            if (!DictionaryHelper.TryGetValue<SimFile>(this.exa.HeldFile, out var file))
             {
                 this.exceptionCallback(this.exa, ErrorMessages.NoFileHeld);
                 return false;
@@ -306,24 +306,24 @@ public sealed class OperandAccessor
                     if (DictionaryHelper.TryGetValue<SimExa>(this.FindAvailableExecutor(), out var n) && DictionaryHelper.TryGetValue<ExaValue>(n.memory, out var nval))
                     {
                         n.lastMemory = SimExaMemory.None;
-                        n.memory = EmptyHolder.Nothing;
+                        n.memory = EmptyHolder.None;
                         Sim.WakeJustExa(n, n.sleepTimeout + 1);
                         this.exa.lastMemory = SimExaMemory.None;
                         this.SetCarry(true);
-                        this.sim.messageAnimations.Add(new MessageAnimation
+                        this.sim.MessageAnimations.Add(new MessageAnimation
                         {
-                            sourceSegment = n.GetHostSegment(),
-                            sourceExa = n,
-                            destSegment = this.exa.GetHostSegment(),
-                            destExa = this.exa,
-                            value = nval,
+                            FromIndex = n.GetPosition(),
+                            From = n,
+                            ToIndex = this.exa.GetPosition(),
+                            To = this.exa,
+                            FromMessage = nval,
                         });
                         return nval;
                     }
                     throw new InvalidStateException(StringLookup.Get(-1968989508));
                 // Returns the value at the file offset and moves the offset on by one.
                 case Register.F:
-                    if (DictionaryHelper.TryGetValue<SimFile>(this.exa.file, out var file) && this.exa.fileOffset < file.data.Count)
+                    if (DictionaryHelper.TryGetValue<SimFile>(this.exa.HeldFile, out var file) && this.exa.fileOffset < file.data.Count)
                     {
                         var value = file.data[this.exa.fileOffset];
                         this.exa.fileOffset++;
@@ -438,12 +438,12 @@ public sealed class OperandAccessor
                     this.wakeCallback();
                     break;
                 case Register.F:
-                    if (!DictionaryHelper.TryGetValue<SimFile>(this.exa.file, out var file))
+                    if (!DictionaryHelper.TryGetValue<SimFile>(this.exa.HeldFile, out var file))
                     {
                         this.exceptionCallback(this.exa, ErrorMessages.NoFileHeld);
                         break;
                     }
-                    if ((file.flags & FileFlags.Writable) != FileFlags.Writable)
+                    if ((file.Flags & FileFlags.Writable) != FileFlags.Writable)
                     {
                         this.exceptionCallback(this.exa, ErrorMessages.CannotWriteFile);
                         break;

@@ -21,7 +21,7 @@ public sealed class VignetteScreen : IScreen
     private float age;
     private bool soundPlayed;
     private float typewriterSubTimer;
-    private Maybe<SoundHandle> typewriterSub = EmptyHolder.Nothing;
+    private Maybe<SoundHandle> typewriterSub = EmptyHolder.None;
 
     static readonly float vignetteAutoAdvanceTime = 0.25f;
     static readonly float typewriterTimeout = 1.5f;
@@ -30,8 +30,8 @@ public sealed class VignetteScreen : IScreen
     {
         this.campaignName = campaignName;
 
-        Maybe<CampaignItem> item = CampaignLookup.FindStory(campaignName);
-        this.vignette = item.Value().story;
+        Maybe<CampaignItem> item = CampaignLookup.Find(campaignName);
+        this.vignette = item.GetValue().Vignette;
         string s = this.campaignName;
         // Each known campaign name selects a portrait and a voice set. A name that matches none
         // leaves both null.
@@ -96,17 +96,17 @@ public sealed class VignetteScreen : IScreen
     {
         if (fromGuidance)
         {
-            GameLogic.main.guidanceSystem.ReportCampaignGuidanceSeen(this.campaignName);
+            GameLogic.Current.guidanceSystem.ReportCampaignGuidanceSeen(this.campaignName);
         }
 
-        Maybe<CampaignItem> item2 = CampaignLookup.FindStory(this.campaignName);
-        CampaignItem item = item2.Value();
-        Item song = item.song;
-        GameLogic.main.soundEngine.Play(song);
+        Maybe<CampaignItem> item2 = CampaignLookup.Find(this.campaignName);
+        CampaignItem item = item2.GetValue();
+        Item song = item.Music;
+        GameLogic.Current.Music.Play(song);
 
         // When the first segment is FadeIn, the overlay starts at full alpha, a click plays, and
         // text waits 0.85 s. Otherwise the overlay starts at alpha 0 and text can begin at once.
-        bool fadeIn = this.vignette.segments[0].action == CutsceneAction.FadeIn;
+        bool fadeIn = this.vignette.segments[0].Action == CutsceneAction.FadeIn;
         this.faded = !fadeIn;
         this.fade = this.faded ? 0.0f : 1.0f;
         if (!this.faded)
@@ -132,7 +132,7 @@ public sealed class VignetteScreen : IScreen
         int index = 0;
         for (int i = 0; i < this.vignette.segments.Count; i++)
         {
-            if (this.vignette.segments[i].character != VignetteCharacter.Empty)
+            if (this.vignette.segments[i].Character != VignetteCharacter.Empty)
             {
                 if (i == this.pageIndex)
                 {
@@ -143,7 +143,7 @@ public sealed class VignetteScreen : IScreen
             }
         }
 
-        return EmptyHolder.Nothing;
+        return EmptyHolder.None;
     }
 
     public void Update(float dt)
@@ -165,10 +165,10 @@ public sealed class VignetteScreen : IScreen
 
         if (this.vignetteStepAge < this.vignetteStepMaxAge)
         {
-            SceneRenderer.Draw(Assets.Textures.Vignette.Glitch, bgBackdropPos + Assets.Textures.Vignette.Glitch.offset);
+            SceneRenderer.Draw(Assets.Textures.Vignette.Glitch, bgBackdropPos + Assets.Textures.Vignette.Glitch.Offset);
         }
 
-        SceneRenderer.Draw(this.portrait, this.portrait.offset + new Vector2(0.0f, (Input.ScreenHeight - Input.GetWindowSize().Y) / 4.0f));
+        SceneRenderer.Draw(this.portrait, this.portrait.Offset + new Vector2(0.0f, (Input.ScreenHeight - Input.GetWindowSize().Y) / 4.0f));
 
         float targetfade = this.faded ? 0.0f : 1.0f;
         // Fade moves toward its target at 2 per second, so a full fade takes 0.5 s. The clamp
@@ -179,7 +179,7 @@ public sealed class VignetteScreen : IScreen
         }
 
         Color fadeColor = Color.White;
-        SceneRenderer.DrawTinted(Assets.Textures.Vignette.FadeOverlay, fadeColor.WithAlpha(this.fade), bgBackdropPos);
+        SceneRenderer.DrawTextureColored(Assets.Textures.Vignette.FadeOverlay, fadeColor.WithAlpha(this.fade), bgBackdropPos);
 
         // While a delay runs, only the backdrop, portrait and overlay are drawn. Text, input and
         // advancing all wait.
@@ -189,23 +189,23 @@ public sealed class VignetteScreen : IScreen
             return;
         }
 
-        if (GameLogic.main.GetState().IsReady())
+        if (GameLogic.Current.GetState().IsReady())
         {
             Vector2 portraitPos = new Vector2((Input.ScreenWidth / 2.0f) - (Assets.Textures.Vignette.PortraitFrame.GetWidth() / 2.0f), (Input.ScreenHeight - Input.GetWindowSize().Y) / 2.0f + 65.0f);
-            SceneRenderer.DrawTinted(Assets.Textures.Vignette.PortraitFrame, Color.White.WithAlpha(0.8f), portraitPos);
+            SceneRenderer.DrawTextureColored(Assets.Textures.Vignette.PortraitFrame, Color.White.WithAlpha(0.8f), portraitPos);
 
             Maybe<Sound> sound = this.GetCurrentVignetteSound();
             if (sound.HasValue() && !this.soundPlayed)
             {
-                this.typewriterSub = SoundPlayer.Play(sound.Value(), 1.0f);
+                this.typewriterSub = SoundPlayer.Play(sound.GetValue(), 1.0f);
                 this.soundPlayed = true;
             }
 
             this.age += dt;
 
             var vs = this.vignette.segments[this.pageIndex];
-            VignetteCharacter character = vs.character;
-            string text = vs.text[0].ToString().Trim();
+            VignetteCharacter character = vs.Character;
+            string text = vs.Lines[0].ToString().Trim();
             // totalTime is the trimmed length times SecondsPerCharacter. The visible count is age
             // divided by that rate, capped at the length.
             float totalTime = (float)text.Length * TextTiming.SecondsPerCharacter;
@@ -224,9 +224,9 @@ public sealed class VignetteScreen : IScreen
             if (character != VignetteCharacter.Moss)
             {
                 float dynamicWidth = character == VignetteCharacter.Isadora ? 350.0f : 300.0f;
-                Bounds2 nameplateRect = Bounds2.WithSize(portraitPos + new Vector2(415.0f, 214.0f + 1.0f), new Vector2(dynamicWidth, Assets.Textures.Vignette.NameTag.GetHeight()));
-                SceneRenderer.DrawInBounds(Assets.Textures.Vignette.NameTagEmpty, Color.White.WithAlpha(0.8f), nameplateRect);
-                SceneRenderer.DrawInBounds(Assets.Textures.Vignette.NameTag, Color.White, nameplateRect);
+                Bounds2 nameplateRect = Bounds2.WithSize(portraitPos + new Vector2(415.0f, 214.0f + 1.0f), new Vector2(dynamicWidth, Assets.Textures.Vignette.NameTag.Height()));
+                SceneRenderer.DrawTextureInBounds(Assets.Textures.Vignette.NameTagEmpty, Color.White.WithAlpha(0.8f), nameplateRect);
+                SceneRenderer.DrawTextureInBounds(Assets.Textures.Vignette.NameTag, Color.White, nameplateRect);
 
                 string name = TextHelper.FormatName(character.ToString());
                 Vector2 namePos = nameplateRect.Center + new Vector2(0.0f, -16.0f);
@@ -248,14 +248,14 @@ public sealed class VignetteScreen : IScreen
             }
 
             // Escape stops the voice clip and leaves at once, without reporting campaign progress.
-            if (Input.KeyPressed(SDL.SDL_Keycode.SDLK_ESCAPE))
+            if (Input.IsKeyPressed(SDL.SDL_Keycode.SDLK_ESCAPE))
             {
                 this.RecalculateStoryState();
-                GameLogic.main.ChangeScreen(Transitions.Out, Transitions.In);
+                GameLogic.Current.ChangeScreen(Transitions.Out, Transitions.In);
                 return;
             }
 
-            if (Input.MouseReleased(InputButton.Left) || Input.KeyPressed(SDL.SDL_Keycode.SDLK_SPACE) || Input.KeyPressed(SDL.SDL_Keycode.SDLK_TAB) || Input.AnyButtonPressed())
+            if (Input.MouseReleased(InputButton.Left) || Input.IsKeyPressed(SDL.SDL_Keycode.SDLK_SPACE) || Input.IsKeyPressed(SDL.SDL_Keycode.SDLK_TAB) || Input.IsConfirmPressed())
             {
                 // Setting age past totalTime + 0.25 makes the branch below accept the very next
                 // input.
@@ -273,16 +273,16 @@ public sealed class VignetteScreen : IScreen
                     // window, passing 0 or 1 respectively.
                     if (this.pageIndex == this.vignette.segments.Count - 1)
                     {
-                        GameLogic.main.savingSystem.ReportCampaignProgress(this.campaignName, 0);
+                        GameLogic.Current.savingSystem.ReportCampaignProgress(this.campaignName, 0);
 
                         if (this.campaignName == StringLookup.Get(-1969055312) || this.campaignName == StringLookup.Get(-1969058707))
                         {
-                            GameLogic.main.OpenWindow<DesktopScreen>(new StartCampaignDropExaWindow(this.campaignName == StringLookup.Get(-1969055312) ? 0 : 1));
-                            GameLogic.main.ChangeScreen(Transitions.Out, Transitions.In);
+                            GameLogic.Current.OpenWindow<DesktopScreen>(new StartCampaignDropExaWindow(this.campaignName == StringLookup.Get(-1969055312) ? 0 : 1));
+                            GameLogic.Current.ChangeScreen(Transitions.Out, Transitions.In);
                         }
                         else
                         {
-                            GameLogic.main.ChangeScreen(Transitions.Out, Transitions.In);
+                            GameLogic.Current.ChangeScreen(Transitions.Out, Transitions.In);
                         }
                     }
                     else
@@ -293,7 +293,7 @@ public sealed class VignetteScreen : IScreen
                         this.pageIndex++;
                         this.age = 0.0f;
                         this.soundPlayed = false;
-                        switch (this.vignette.segments[this.pageIndex].action)
+                        switch (this.vignette.segments[this.pageIndex].Action)
                         {
                             case CutsceneAction.FadeOut:
                                 {
@@ -325,8 +325,8 @@ public sealed class VignetteScreen : IScreen
     {
         if (this.typewriterSub.HasValue())
         {
-            ResourceManager.StopSound(this.typewriterSub.Value());
-            this.typewriterSub = EmptyHolder.Nothing;
+            ResourceManager.StopSound(this.typewriterSub.GetValue());
+            this.typewriterSub = EmptyHolder.None;
         }
     }
 }

@@ -68,7 +68,7 @@ public sealed class WindowState : IRenderTarget
 
     public bool IsHidden()
     {
-        return (SDL.SDL_GetWindowFlags(this.WindowHandle) & (uint)SDL.SDL_WindowFlags.SDL_WINDOW_HIDDEN) == 0u;
+        return (SDL.SDL_GetWindowFlags(this.WindowHandle) & (uint)SDL.SDL_WindowFlags.SDL_WINDOW_HIDDEN) != 0u;
     }
 
     public bool IsFullscreen()

@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+using Jint;
+using Jint.Native;
+using SDL2;
+
+public enum CutsceneAction
+{
+    FadeIn,
+    FadeOut,
+    Crash,
+    Takeover
+}

@@ -1,0 +1,9 @@
+using System;
+using System.Collections.Generic;
+using Jint;
+using Jint.Native;
+using SDL2;
+
+public class DesktopScreen : IScreen
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The scope an identifier belongs to.
+/// </summary>
+public sealed class JsScope
+{
+}

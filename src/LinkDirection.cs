@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+using Jint;
+using Jint.Native;
+using SDL2;
+
+public enum LinkDirection
+{
+    None,
+    Right,
+    Left,
+    Down,
+    Up
+}

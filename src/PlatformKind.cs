@@ -1,0 +1,6 @@
+public enum PlatformKind
+{
+    Windows,
+    Mac,
+    Linux
+}

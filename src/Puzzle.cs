@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// One puzzle of the game, as src/Data/Puzzles.txt describes it, with what this player's save
+/// says of it.
+/// </summary>
+public sealed class Puzzle
+{
+    public int ID;
+    public LocString Name;
+    public LocString Description;
+    public PuzzleType Type;
+    public int SimulationSlots;
+    public Color BackgroundTint;
+    public int Layout;
+    public bool HasPlayerVignette;
+    public int PlayerVignette;
+    public int OpponentVignette;
+    public bool HighlightsTiles;
+    public Texture ExitTexture;
+    public Texture ExitTextureAlt;
+    public Texture FileTexture;
+    public Color FileColor;
+    public SolveStatus Status;
+    public uint Record;
+    public Maybe<string> Variant;
+}

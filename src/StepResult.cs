@@ -1,0 +1,10 @@
+using System;
+using System.Collections.Generic;
+using Jint;
+using Jint.Native;
+using SDL2;
+
+public class StepResult
+{
+    public List<ExaAction> Actions;
+}

@@ -1,0 +1,12 @@
+using System;
+using System.Collections.Generic;
+using Jint;
+using Jint.Native;
+using SDL2;
+
+public enum TextAlignment
+{
+    Left,
+    Center,
+    Right
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// A state that a StateSource creates.
+/// </summary>
+public abstract class qu
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Base of the syntax-tree wrapper nodes.
+/// </summary>
+public class so
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Stand-in for a music track: a blank placeholder with no audio.
+/// </summary>
+public sealed class Item
+{
+}

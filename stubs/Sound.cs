@@ -1,0 +1,6 @@
+/// <summary>
+/// Stand-in for a sound asset: a blank placeholder with no audio.
+/// </summary>
+public sealed class Sound
+{
+}
