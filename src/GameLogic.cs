@@ -1,40 +1,50 @@
 using System;
 using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
 
-public class GameLogic
+/// <summary>
+/// The running game: its save file, its subsystems and the stack of screens.
+/// </summary>
+public sealed class GameLogic
 {
     public static GameLogic Current;
 
-    public MusicPlayer Music;
-
+    public readonly WindowState Window;
+    public MusicPlayer Music = new MusicPlayer();
     public SaveData SaveFile;
-
     public SavingSystem savingSystem;
-
     public GuidanceSystem guidanceSystem;
-
     public GameStats Stats;
-
     public GameSettings Settings;
+    public LeaderboardClient PastLeaderboardClient = new LeaderboardClient();
+    public StarryLeaderboardClient StarryPastLeaderboardClient = new StarryLeaderboardClient();
+    public ScoreManager Scores;
 
-    public LeaderboardClient PastLeaderboardClient;
+    /// <summary>
+    /// Makes this the current game, with its subsystems on the given save file.
+    /// </summary>
+    public GameLogic(WindowState window, SaveData saveFile)
+    {
+        Current = this;
+        this.Window = window;
+        this.SaveFile = saveFile;
+        this.savingSystem = new SavingSystem(saveFile);
+        this.guidanceSystem = new GuidanceSystem(saveFile);
+        this.Stats = new GameStats(saveFile);
+        this.Settings = new GameSettings(saveFile);
+        this.Scores = new ScoreManager();
+    }
 
-    public StarryLeaderboardClient StarryPastLeaderboardClient;
+    public void EnqueueScreen(IScreen screen) => throw new NotImplementedException("issue 3");
 
-    public void EnqueueScreen(IScreen screen) => throw new NotImplementedException();
+    public void GoToMainMenu() => throw new NotImplementedException("issue 3");
 
-    public void GoToMainMenu() => throw new NotImplementedException();
+    public void ReturnToEditor() => throw new NotImplementedException("issue 3");
 
-    public void ReturnToEditor() => throw new NotImplementedException();
+    public void DisplayPauseMenu() => throw new NotImplementedException("issue 3");
 
-    public void DisplayPauseMenu() => throw new NotImplementedException();
+    public GameState GetState() => throw new NotImplementedException("issue 3");
 
-    public GameState GetState() => throw new NotImplementedException();
+    public void ChangeScreen(Transition exit, Transition enter) => throw new NotImplementedException("issue 3");
 
-    public void ChangeScreen(Transition exit, Transition enter) => throw new NotImplementedException();
-
-    public void OpenWindow<TScreen>(object window) => throw new NotImplementedException();
+    public void OpenWindow<TScreen>(object window) => throw new NotImplementedException("issue 5");
 }

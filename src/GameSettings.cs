@@ -4,7 +4,14 @@ using Jint;
 using Jint.Native;
 using SDL2;
 
-public class GameSettings
+public sealed class GameSettings
 {
+    private readonly SaveData saveFile;
+
+    public GameSettings(SaveData saveFile)
+    {
+        this.saveFile = saveFile;
+    }
+
     public Maybe<string> GifDirectory;
 }

@@ -4,7 +4,14 @@ using Jint;
 using Jint.Native;
 using SDL2;
 
-public class GameStats
+public sealed class GameStats
 {
-    public void RecordVignetteChoice(string vignette, int conversation, int entryIndex, int choice) => throw new NotImplementedException();
+    private readonly SaveData saveFile;
+
+    public GameStats(SaveData saveFile)
+    {
+        this.saveFile = saveFile;
+    }
+
+    public void RecordVignetteChoice(string vignette, int conversation, int entryIndex, int choice) => throw new NotImplementedException("issue 5");
 }

@@ -4,7 +4,14 @@ using Jint;
 using Jint.Native;
 using SDL2;
 
-public class GuidanceSystem
+public sealed class GuidanceSystem
 {
-    public void ReportCampaignGuidanceSeen(string campaignName) => throw new NotImplementedException();
+    private readonly SaveData saveFile;
+
+    public GuidanceSystem(SaveData saveFile)
+    {
+        this.saveFile = saveFile;
+    }
+
+    public void ReportCampaignGuidanceSeen(string campaignName) => throw new NotImplementedException("issue 5");
 }

@@ -24,4 +24,11 @@ public sealed class Puzzle
     public SolveStatus Status;
     public uint Record;
     public Maybe<string> Variant;
+    public int CycleLimit;
+
+    /// <summary>
+    /// The network lines of the puzzle (hosts, links, registers, files, goals), in file order;
+    /// Sim.Create reads them.
+    /// </summary>
+    public List<string> Network = new List<string>();
 }

@@ -4,7 +4,14 @@ using Jint;
 using Jint.Native;
 using SDL2;
 
-public class SavingSystem
+public sealed class SavingSystem
 {
-    public void ReportCampaignProgress(string campaignName, int progress) => throw new NotImplementedException();
+    private readonly SaveData saveFile;
+
+    public SavingSystem(SaveData saveFile)
+    {
+        this.saveFile = saveFile;
+    }
+
+    public void ReportCampaignProgress(string campaignName, int progress) => throw new NotImplementedException("issue 5");
 }

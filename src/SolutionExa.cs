@@ -1,10 +1,13 @@
 using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
 
-public class SolutionExa
+/// <summary>
+/// One exa of a solution: its name and its code, one instruction a line.
+/// </summary>
+public sealed class SolutionExa
 {
-    public void AssignId(int id) => throw new NotImplementedException();
+    public string Name;
+    public string Code;
+    public int Id;
+
+    public void AssignId(int id) => throw new NotImplementedException("issue 4");
 }
