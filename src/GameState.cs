@@ -1,10 +1,17 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
-public class GameState
+/// <summary>
+/// What GameLogic is doing: ready, or running a screen transition.
+/// </summary>
+public sealed class GameState
 {
-    public bool IsReady() => throw new NotImplementedException();
+    private readonly bool isReady;
+
+    public GameState(bool isReady)
+    {
+        this.isReady = isReady;
+    }
+
+    public bool IsReady()
+    {
+        return this.isReady;
+    }
 }

@@ -1,12 +1,8 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
-public class Transitions
+/// <summary>
+/// The transitions screens leave and enter with.
+/// </summary>
+public static class Transitions
 {
-    public static Transition Out;
-
-    public static Transition In;
+    public static readonly Transition Out = new Transition();
+    public static readonly Transition In = new Transition();
 }

@@ -1,12 +1,20 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
-public class MusicPlayer
+/// <summary>
+/// Stand-in for the music player: no audio; it tracks which track plays.
+/// </summary>
+public sealed class MusicPlayer
 {
-    public void Play(Item music) => throw new NotImplementedException();
+    public Maybe<Item> Playing;
 
-    public void FadeOut(float seconds) => throw new NotImplementedException();
+    public void Play(Item music)
+    {
+        this.Playing = music;
+    }
+
+    /// <summary>
+    /// With no audio there is nothing to fade, so the track stops at once.
+    /// </summary>
+    public void FadeOut(float seconds)
+    {
+        this.Playing = EmptyHolder.None;
+    }
 }

@@ -1,10 +1,11 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// Stand-in for the sound device's resources: stopping a sound ends its handle.
+/// </summary>
 public static class ResourceManager
 {
-    public static void StopSound(SoundHandle handle) => throw new NotImplementedException();
+    public static void StopSound(SoundHandle handle)
+    {
+        handle.IsPlaying = false;
+        SoundPlayer.Playing.Remove(handle);
+    }
 }

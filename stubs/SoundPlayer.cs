@@ -1,10 +1,17 @@
-using System;
 using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
 
+/// <summary>
+/// Stand-in for the sound device: nothing is heard. Each played sound gets a handle that stays
+/// in Playing until it is stopped, so callers can stop what they started.
+/// </summary>
 public static class SoundPlayer
 {
-    public static Maybe<SoundHandle> Play(Sound sound, float volume) => throw new NotImplementedException();
+    public static readonly List<SoundHandle> Playing = new List<SoundHandle>();
+
+    public static Maybe<SoundHandle> Play(Sound sound, float volume)
+    {
+        var handle = new SoundHandle(sound);
+        Playing.Add(handle);
+        return handle;
+    }
 }
