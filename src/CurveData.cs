@@ -1,9 +1,6 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// A leaderboard distribution: the best score and the histogram counts scaled by their maximum.
+/// </summary>
 public class CurveData
 {
     public int Score;

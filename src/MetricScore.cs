@@ -1,9 +1,7 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// One metric of a puzzle as the scores show it: this solution's result, the player's best and the
+/// leaderboard's distribution.
+/// </summary>
 public class MetricScore
 {
     public ScoreMetric Category;

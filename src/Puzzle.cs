@@ -17,9 +17,9 @@ public sealed class Puzzle
     public int PlayerVignette;
     public int OpponentVignette;
     public bool HighlightsTiles;
-    public Texture ExitTexture;
-    public Texture ExitTextureAlt;
-    public Texture FileTexture;
+    public Texture ExitTexture = new Texture(64, 64);
+    public Texture ExitTextureAlt = new Texture(64, 64);
+    public Texture FileTexture = new Texture(64, 64);
     public Color FileColor;
     public SolveStatus Status;
     public uint Record;

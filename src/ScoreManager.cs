@@ -197,17 +197,18 @@ public sealed class ScoreManager
     }
 
     /// <summary>
-    /// The payload is zlib-compressed text with one "key:value" per line. Lines without exactly one
-    /// colon are skipped, and a repeated key keeps its last value.
+    /// The payload is zlib-compressed text with one "key:value" per line. Each line splits at its last
+    /// colon, as keys hold colons too; lines without a colon are skipped, and a repeated key keeps
+    /// its last value.
     /// </summary>
     private void LeaderboardScoresRetrieved(byte[] ltd)
     {
         var b3 = ZlibStream.UncompressString(ltd);
         foreach (var t in b3.Split('\n'))
         {
-            var parts = t.Trim().Split(':');
-            if (parts.Length != 2) continue;
-            SatisfyingPuzzleNumberDistributionText[parts[0]] = parts[1];
+            var split = t.Trim().LastIndexOf(':');
+            if (split < 0) continue;
+            SatisfyingPuzzleNumberDistributionText[t.Trim().Substring(0, split)] = t.Trim().Substring(split + 1);
         }
     }
 }

@@ -1,9 +1,6 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// The measures of a solution; lower is better.
+/// </summary>
 public enum ScoreMetric
 {
     Cycles,

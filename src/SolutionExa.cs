@@ -1,5 +1,3 @@
-using System;
-
 /// <summary>
 /// One exa of a solution: its name and its code, one instruction a line.
 /// </summary>
@@ -9,5 +7,8 @@ public sealed class SolutionExa
     public string Code;
     public int Id;
 
-    public void AssignId(int id) => throw new NotImplementedException("issue 4");
+    public void AssignId(int id)
+    {
+        this.Id = id;
+    }
 }

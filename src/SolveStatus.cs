@@ -1,9 +1,6 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// How a puzzle is tracked: None keeps only a record, Normal and Production have leaderboards.
+/// </summary>
 public enum SolveStatus
 {
     None,
