@@ -9,7 +9,6 @@ using Xunit;
 /// <summary>
 /// ScoreManager as GameLogic creates it, against the in-memory leaderboard stand-ins.
 /// </summary>
-[Collection("GameLogic.Current")]
 public class ScoreManagerTests : IDisposable
 {
     private readonly string folder = Path.Combine(Path.GetTempPath(), "exa-scores-" + Guid.NewGuid().ToString("N"));

@@ -4,6 +4,8 @@ using System.IO;
 using SDL2;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 public class StartTests
 {
     private readonly GameLogic game = new GameLogic(new WindowState(IntPtr.Zero, IntPtr.Zero), new SaveData(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".cfg")));
