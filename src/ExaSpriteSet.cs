@@ -1,9 +1,6 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// The frames of an exa's body for each of its states.
+/// </summary>
 public class ExaSpriteSet
 {
     public Texture[] Idle;

@@ -1,11 +1,10 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// The player's settings, kept in the save file.
+/// </summary>
 public sealed class GameSettings
 {
+    private static readonly string GifDirectoryKey = "GifDirectory";
+
     private readonly SaveData saveFile;
 
     public GameSettings(SaveData saveFile)
@@ -13,5 +12,9 @@ public sealed class GameSettings
         this.saveFile = saveFile;
     }
 
-    public Maybe<string> GifDirectory;
+    /// <summary>
+    /// The folder recorded .gif files go to, as the save file's "GifDirectory" line holds it. Unset
+    /// reads as an empty path, which GifRecorderScreen replaces with the desktop.
+    /// </summary>
+    public Maybe<string> GifDirectory => this.saveFile.Config.GetValue(GifDirectoryKey).Else(string.Empty);
 }

@@ -1,14 +1,22 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// A plain pixel buffer, row by row from the top.
+/// </summary>
 public class PixelImage
 {
-    public int Width() => throw new NotImplementedException();
+    private readonly int width;
+    private readonly int height;
+    private readonly PackedColor[] pixels;
 
-    public int Height() => throw new NotImplementedException();
+    public PixelImage(int width, int height, PackedColor[] pixels)
+    {
+        this.width = width;
+        this.height = height;
+        this.pixels = pixels;
+    }
 
-    public PackedColor GetPixel(int x, int y) => throw new NotImplementedException();
+    public int Width() => this.width;
+
+    public int Height() => this.height;
+
+    public PackedColor GetPixel(int x, int y) => this.pixels[y * this.width + x];
 }

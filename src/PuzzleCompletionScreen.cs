@@ -1,10 +1,7 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// What other screens take from the puzzle completion screen: its text colour.
+/// </summary>
 public static class PuzzleCompletionScreen
 {
-    public static Color TextColor;
+    public static Color TextColor = Color.FromHex(0x9C9AA8);
 }

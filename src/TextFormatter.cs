@@ -1,10 +1,10 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// Prepares text for drawing.
+/// </summary>
 public static class TextFormatter
 {
-    public static string Normalize(string text) => throw new NotImplementedException();
+    /// <summary>
+    /// The text in Unicode normal form C, so a letter and its accent make one character.
+    /// </summary>
+    public static string Normalize(string text) => text.Normalize();
 }

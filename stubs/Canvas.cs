@@ -1,22 +1,31 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// Stand-in for an off-screen canvas: a render target whose blank texture has the canvas's size.
+/// </summary>
 public class Canvas
 {
+    public Index2 Size;
+
+    private RenderTarget target;
+
     public Canvas()
     {
-        throw new NotImplementedException();
     }
 
     public Canvas(Index2 size)
     {
-        throw new NotImplementedException();
+        this.Size = size;
     }
 
-    public Index2 Size;
+    /// <summary>
+    /// The target, made at the first call with the size the canvas has then.
+    /// </summary>
+    public RenderTarget GetTarget()
+    {
+        if (this.target == null)
+        {
+            this.target = new RenderTarget { Texture = new Texture(this.Size.X, this.Size.Y) };
+        }
 
-    public RenderTarget GetTarget() => throw new NotImplementedException();
+        return this.target;
+    }
 }

@@ -1,13 +1,9 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// Stand-in for a vertex of a drawn quad. The stand-in renderer draws nothing, so it keeps nothing.
+/// </summary>
 public struct MeshVertex
 {
     public MeshVertex(Vector3 position, Vector3 normal, Vector2 uv, Vector2 parameters, PackedColor color)
     {
-        throw new NotImplementedException();
     }
 }

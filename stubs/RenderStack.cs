@@ -1,14 +1,19 @@
 using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
 
+/// <summary>
+/// Stand-in for the renderer's stack of targets: nothing is drawn, so pushing and clearing change
+/// nothing.
+/// </summary>
 public static class RenderStack
 {
-    public static IDisposable Push(RenderTarget target, Matrix4 projection, Matrix4 view) => throw new NotImplementedException();
+    /// <summary>
+    /// Disposing the result pops the target again.
+    /// </summary>
+    public static IDisposable Push(RenderTarget target, Matrix4 projection, Matrix4 view) => new RenderStackEntry();
 
-    public static IDisposable Push(RenderTarget target) => throw new NotImplementedException();
+    public static IDisposable Push(RenderTarget target) => new RenderStackEntry();
 
-    public static void Clear(Color color) => throw new NotImplementedException();
+    public static void Clear(Color color)
+    {
+    }
 }

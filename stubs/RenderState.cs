@@ -1,9 +1,7 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// Stand-in for the renderer's current state: the shader and the shader parameters that draws
+/// would use.
+/// </summary>
 public class RenderState
 {
     public Shader Shader;

@@ -1,9 +1,6 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// Stand-in for a render target: only its texture, which nothing draws into.
+/// </summary>
 public class RenderTarget
 {
     public Texture Texture;
