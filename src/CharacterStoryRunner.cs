@@ -1,10 +1,13 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// Reads word labels for OperandAccessor.
+/// </summary>
 public class CharacterStoryRunner
 {
-    public ExaValue ReadWordLabel(Label label, bool a, bool showEntLabels, bool b) => throw new NotImplementedException();
+    /// <summary>
+    /// The label's value. The flags change nothing for the labels of this network.
+    /// </summary>
+    public ExaValue ReadWordLabel(Label label, bool a, bool showEntLabels, bool b)
+    {
+        return label.value;
+    }
 }

@@ -1,9 +1,6 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// What an EntityID names.
+/// </summary>
 public enum EntityKind
 {
     Exa,

@@ -1,9 +1,6 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// One exa acting on the network in a cycle (KILL), with the exa it hit, if any.
+/// </summary>
 public class ExaAction
 {
     public SimExa Exa;

@@ -1,9 +1,6 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// How an idle exa is drawn.
+/// </summary>
 public enum ExaPose
 {
     Normal,

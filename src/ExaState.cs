@@ -1,9 +1,7 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// What an exa did in the last cycle, for drawing: entering the network, moving through a link,
+/// crashing, leaving, or nothing to show.
+/// </summary>
 public enum ExaState
 {
     Idle,

@@ -1,12 +1,27 @@
-using System;
 using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
 
+/// <summary>
+/// The values of a file, as the file icon counts them.
+/// </summary>
 public class FileContents
 {
-    public int Count() => throw new NotImplementedException();
+    private readonly List<ExaValue> data;
 
-    public int CountFor(Team team) => throw new NotImplementedException();
+    public FileContents(List<ExaValue> data)
+    {
+        this.data = data;
+    }
+
+    public int Count()
+    {
+        return this.data.Count;
+    }
+
+    /// <summary>
+    /// Every team sees the same values, so this is Count.
+    /// </summary>
+    public int CountFor(Team team)
+    {
+        return this.data.Count;
+    }
 }

@@ -1,11 +1,11 @@
 using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
 
+/// <summary>
+/// What may be done to a file: exas may write it (Writable), the player may edit it (Editable).
+/// </summary>
+[Flags]
 public enum FileFlags
 {
-    Writable,
-    Editable
+    Writable = 1,
+    Editable = 2
 }

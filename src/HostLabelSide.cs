@@ -1,9 +1,6 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// The side of a host where its name label is drawn.
+/// </summary>
 public enum HostLabelSide
 {
     None,

@@ -1,9 +1,6 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// A picture drawn for a host in place of its station.
+/// </summary>
 public class HostSprite
 {
     public Texture Texture;

@@ -1,10 +1,10 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// Something drawn in the network in depth order.
+/// </summary>
 public interface INetworkDrawable
 {
+    /// <summary>
+    /// Greater depths are drawn first.
+    /// </summary>
     float GetDepth();
 }

@@ -1,9 +1,7 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// A named value of a host that exas read and write by name. Locked while a write to it waits for
+/// the end of the cycle.
+/// </summary>
 public class Label
 {
     public string id;
@@ -11,4 +9,6 @@ public class Label
     public LabelType type;
 
     public bool locked;
+
+    public ExaValue value;
 }

@@ -1,9 +1,6 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// The kind of a host label. Word labels hold one value that exas read and write.
+/// </summary>
 public enum LabelType
 {
     Word

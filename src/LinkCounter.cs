@@ -1,10 +1,21 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// The number of one end of a link: an exa on that end's host goes through the link with LINK and
+/// this number.
+/// </summary>
 public class LinkCounter
 {
-    public Maybe<int> GetCount(Team team) => throw new NotImplementedException();
+    private readonly int number;
+
+    public LinkCounter(int number)
+    {
+        this.number = number;
+    }
+
+    /// <summary>
+    /// Every team uses the same number.
+    /// </summary>
+    public Maybe<int> GetCount(Team team)
+    {
+        return this.number;
+    }
 }

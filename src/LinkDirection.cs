@@ -1,9 +1,6 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// The way a link leaves one of its ends, in grid terms: Right is +X, Down is +Y.
+/// </summary>
 public enum LinkDirection
 {
     None,

@@ -1,9 +1,6 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// A value travelling over M from one exa to another; Time runs while it is drawn.
+/// </summary>
 public class MessageAnimation
 {
     public Index2 FromIndex;

@@ -1,9 +1,6 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// The trail of an exa's move through the cells in Indexes; Time runs while it is drawn.
+/// </summary>
 public class MoveAnimation
 {
     public Index2[] Indexes;

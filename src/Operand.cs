@@ -1,12 +1,15 @@
 using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
+using System.Globalization;
 
+/// <summary>
+/// One operand of an instruction: a number, a register or a name.
+/// </summary>
 public class Operand
 {
-    public static Operand None;
+    /// <summary>
+    /// The absent operand: the number 0, which is no register.
+    /// </summary>
+    public static readonly Operand None = new Operand { Type = OperandType.Immediate };
 
     public OperandType Type;
 
@@ -16,5 +19,27 @@ public class Operand
 
     public string Identifier;
 
-    public bool EqualsRegister(Register register) => throw new NotImplementedException();
+    /// <summary>
+    /// A number such as "-12" is Immediate, a register name such as "GX" is Register, and any
+    /// other word is a Label with that identifier.
+    /// </summary>
+    public static Operand Parse(string word)
+    {
+        int number;
+        Register register;
+        if (int.TryParse(word, NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out number))
+        {
+            return new Operand { Type = OperandType.Immediate, Immediate = number };
+        }
+        if (Enum.TryParse(word, false, out register) && register.ToString() == word)
+        {
+            return new Operand { Type = OperandType.Register, Register = register };
+        }
+        return new Operand { Type = OperandType.Label, Identifier = word };
+    }
+
+    public bool EqualsRegister(Register register)
+    {
+        return this.Type == OperandType.Register && this.Register == register;
+    }
 }

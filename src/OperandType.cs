@@ -1,9 +1,6 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// What an operand is: a number, a register or a name (host label or mark).
+/// </summary>
 public enum OperandType
 {
     Immediate,

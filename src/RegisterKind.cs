@@ -1,9 +1,6 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// Whether a register's value is shown (Readable) or not (WriteOnly).
+/// </summary>
 public enum RegisterKind
 {
     Readable,

@@ -1,9 +1,6 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// A picture drawn behind (IsBackLayer) or over the network.
+/// </summary>
 public class SimBackground
 {
     public bool IsBackLayer;

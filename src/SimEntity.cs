@@ -1,16 +1,31 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
-public class SimEntity
+/// <summary>
+/// An exa or a file in the network: the host and cell it is on, and its name.
+/// </summary>
+public abstract class SimEntity : INetworkDrawable
 {
-    public EntityID GetId() => throw new NotImplementedException();
+    private SimHost host;
 
-    public Index2 GetPosition() => throw new NotImplementedException();
+    private Index2 position;
 
-    public SimHost GetHost() => throw new NotImplementedException();
+    public abstract EntityID GetId();
 
-    public string GetDisplayName(Team team) => throw new NotImplementedException();
+    public Index2 GetPosition() => this.position;
+
+    public SimHost GetHost() => this.host;
+
+    public abstract string GetDisplayName(Team team);
+
+    /// <summary>
+    /// Puts the entity on a cell of a host.
+    /// </summary>
+    public virtual void Place(SimHost host, Index2 position)
+    {
+        this.host = host;
+        this.position = position;
+    }
+
+    /// <summary>
+    /// Cells with a greater X + Y are further back.
+    /// </summary>
+    public float GetDepth() => this.position.X + this.position.Y;
 }

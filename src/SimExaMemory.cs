@@ -1,9 +1,6 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// The exa's last use of M: none, waiting to read, or holding a written value.
+/// </summary>
 public enum SimExaMemory
 {
     None,

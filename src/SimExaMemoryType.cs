@@ -1,9 +1,6 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// The scope of an exa's M. Normal M reaches every exa in the network.
+/// </summary>
 public enum SimExaMemoryType
 {
     Normal

@@ -1,15 +1,22 @@
-using System;
 using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
+using System.Linq;
 
+/// <summary>
+/// A host of the network: a rectangle of cells holding up to its capacity of exas and files, with
+/// links to other hosts, registers and labels.
+/// </summary>
 public class SimHost
 {
+    /// <summary>
+    /// Carry for exas whose M is not Normal (Sim.io is the Normal one).
+    /// </summary>
     public bool story;
 
-    public IEnumerable<Label> vars;
+    public readonly List<Label> vars = new List<Label>();
 
+    /// <summary>
+    /// The host's own picture; hosts of the network data have none.
+    /// </summary>
     public Texture Texture;
 
     public Range2 Bounds;
@@ -20,15 +27,18 @@ public class SimHost
 
     public LocString Title;
 
-    public IEnumerable<SimHostLink> Links;
+    /// <summary>
+    /// The links with an end on this host.
+    /// </summary>
+    public readonly List<SimHostLink> Links = new List<SimHostLink>();
 
     public string Name;
 
     public HostLabelSide LabelSide;
 
-    public List<HostSprite> Sprites;
+    public List<HostSprite> Sprites = new List<HostSprite>();
 
-    public Color LabelColor;
+    public Color LabelColor = Color.White;
 
     public Vector2 LabelOffset;
 
@@ -36,15 +46,47 @@ public class SimHost
 
     public Vector2 DrawOffset;
 
-    public List<SimRegister> Registers;
+    public List<SimRegister> Registers = new List<SimRegister>();
 
     public bool IsVertical;
 
     public bool IsHidden;
 
-    public bool IsVisible(bool a) => throw new NotImplementedException();
+    private readonly int capacity;
 
-    public IEnumerable<SimEntity> GetEntities() => throw new NotImplementedException();
+    private readonly List<SimEntity> entities;
 
-    public int GetCapacity() => throw new NotImplementedException();
+    /// <param name="entities">The simulation's entities, of which this host's are those on it.</param>
+    public SimHost(string name, Range2 bounds, int capacity, List<SimEntity> entities)
+    {
+        this.Name = name;
+        this.Title = new LocString(name);
+        this.Bounds = bounds;
+        this.capacity = capacity;
+        this.entities = entities;
+    }
+
+    /// <summary>
+    /// True for a host drawn as its own picture in place of its contents. Hosts of the network
+    /// data have no picture, so their contents are drawn.
+    /// </summary>
+    public bool IsVisible(bool a) => false;
+
+    public IEnumerable<SimEntity> GetEntities() => this.entities.Where(e => e.GetHost() == this);
+
+    public int GetCapacity() => this.capacity;
+
+    /// <summary>
+    /// The first cell with no register and no exa or file that is still in the network, or
+    /// nothing when the host is full.
+    /// </summary>
+    public Maybe<Index2> FindFreeCell()
+    {
+        var taken = this.GetEntities().Where(e => !(e is SimExa exa && exa.HasLeft)).Select(e => e.GetPosition()).ToList();
+        if (taken.Count >= this.capacity)
+        {
+            return EmptyHolder.None;
+        }
+        return Utility.FindFirst(this.Bounds.Indexes, cell => !taken.Contains(cell) && !this.Registers.Any(r => r.Position == cell));
+    }
 }

@@ -1,10 +1,8 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
-public class SimRegister
+/// <summary>
+/// A register drawn on a cell of a host. Exas read and write it by name, as the host's word label
+/// of that name.
+/// </summary>
+public class SimRegister : INetworkDrawable
 {
     public Maybe<string> Label;
 
@@ -15,4 +13,6 @@ public class SimRegister
     public RegisterKind Kind;
 
     public string Name;
+
+    public float GetDepth() => this.Position.X + this.Position.Y;
 }

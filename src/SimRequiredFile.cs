@@ -1,9 +1,11 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// A goal: the file with this id must lie in the host with exactly these values.
+/// </summary>
 public class SimRequiredFile
 {
+    public SimHost Host;
+
+    public int Id;
+
+    public ExaValue[] Contents;
 }

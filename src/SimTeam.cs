@@ -1,9 +1,7 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// A team of the simulation. Process is the host its exas start in; null when the network gives
+/// the team none.
+/// </summary>
 public class SimTeam
 {
     public SimHost Process;

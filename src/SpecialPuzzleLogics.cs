@@ -1,10 +1,7 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// Logic shared by the exas of special puzzles.
+/// </summary>
 public static class SpecialPuzzleLogics
 {
-    public static WalkingBugLogic walkingBug;
+    public static readonly WalkingBugLogic walkingBug = new WalkingBugLogic();
 }

@@ -1,9 +1,6 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// A frame animation drawn at Start over the network, FramesToSkip ticks late.
+/// </summary>
 public class StandaloneAnimation
 {
     public Texture[] Frames;

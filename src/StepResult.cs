@@ -1,10 +1,9 @@
-using System;
 using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
 
+/// <summary>
+/// What one cycle of the simulation did.
+/// </summary>
 public class StepResult
 {
-    public List<ExaAction> Actions;
+    public List<ExaAction> Actions = new List<ExaAction>();
 }

@@ -1,9 +1,6 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// The side an exa or file belongs to.
+/// </summary>
 public enum Team
 {
     Red,

@@ -1,10 +1,21 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// Team helpers.
+/// </summary>
 public static class TeamHelper
 {
-    public static Team GetOpponent(Team team) => throw new NotImplementedException();
+    /// <summary>
+    /// Red and Blue oppose each other; Neutral has no opponent and gives Neutral.
+    /// </summary>
+    public static Team GetOpponent(Team team)
+    {
+        switch (team)
+        {
+            case Team.Red:
+                return Team.Blue;
+            case Team.Blue:
+                return Team.Red;
+            default:
+                return Team.Neutral;
+        }
+    }
 }

@@ -1,10 +1,16 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// The row form of GP writes. GP bits are a grid of rows of ten: bit row * 10 + column.
+/// </summary>
 public class WalkingBugLogic
 {
-    public void SetRowBits(bool[] bits, int row) => throw new NotImplementedException();
+    /// <summary>
+    /// Sets the ten bits of the row; rows past the end of bits change nothing.
+    /// </summary>
+    public void SetRowBits(bool[] bits, int row)
+    {
+        for (int i = row * 10; i < row * 10 + 10 && i < bits.Length; i++)
+        {
+            bits[i] = true;
+        }
+    }
 }

@@ -155,6 +155,7 @@ public static class Assets
         public static class Files
         {
             public static readonly Texture LargeFile = Blank(64, 64);
+            public static readonly Texture SmallFile = Blank(64, 64);
         }
 
         public static class Exa
