@@ -35,6 +35,13 @@ public static class Program
             case "keys":
                 game.EnqueueScreen(new KeyboardScreen(game.KeyCapture));
                 break;
+            case "gif":
+                SolutionManager.Folder = Path.Combine(dataFolder, "solutions");
+                game.EnqueueScreen(new GifRecorderScreen(SolutionManager.Get(int.Parse(args[1])), 0));
+                break;
+            case "bake":
+                GifRecorderScreen.BakeColorLookupTables();
+                break;
             default:
                 Console.Error.WriteLine(command + " is not available yet.");
                 break;
