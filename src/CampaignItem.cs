@@ -1,20 +1,26 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
-public class CampaignItem
+/// <summary>
+/// One campaign of src/Data/Campaigns.txt: its id, its music and its dialogue.
+/// </summary>
+public sealed class CampaignItem
 {
+    public string VignetteId;
+    public ItemKind Kind;
+    public Item Music;
     public Vignette Vignette;
 
-    public Item Music;
+    /// <summary>
+    /// True when the campaign has a first terminal conversation.
+    /// </summary>
+    public bool CanPlayFirstMission()
+    {
+        return this.Vignette.Guided0.Count > 0;
+    }
 
-    public ItemKind Kind;
-
-    public string VignetteId;
-
-    public bool CanPlayFirstMission() => throw new NotImplementedException();
-
-    public bool CanPlaySecondMission() => throw new NotImplementedException();
+    /// <summary>
+    /// True when the campaign has a second terminal conversation.
+    /// </summary>
+    public bool CanPlaySecondMission()
+    {
+        return this.Vignette.Guided1.Count > 0;
+    }
 }

@@ -1,11 +1,9 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// What a dialogue entry does when it is reached. None does nothing.
+/// </summary>
 public enum CutsceneAction
 {
+    None,
     FadeIn,
     FadeOut,
     Crash,

@@ -1,9 +1,6 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
-public class DesktopScreen : IScreen
+/// <summary>
+/// The desktop. Windows are opened on it through GameLogic.OpenWindow.
+/// </summary>
+public sealed class DesktopScreen : IScreen
 {
 }

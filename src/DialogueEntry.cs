@@ -1,14 +1,13 @@
-using System;
 using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
 
-public class DialogueEntry
+/// <summary>
+/// One page of a story vignette or one entry of a terminal conversation. A story page shows its
+/// first line; a Player entry offers its lines as choices; other entries show the line that the
+/// last choice picks.
+/// </summary>
+public sealed class DialogueEntry
 {
     public VignetteCharacter Character;
-
-    public List<LocString> Lines;
-
+    public List<LocString> Lines = new List<LocString>();
     public CutsceneAction Action;
 }

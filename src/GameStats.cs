@@ -1,11 +1,10 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// Keeps the player's choices in terminal conversations in the save file.
+/// </summary>
 public sealed class GameStats
 {
+    private static readonly string VignetteChoiceKey = "Choice/{0}/{1}/{2}";
+
     private readonly SaveData saveFile;
 
     public GameStats(SaveData saveFile)
@@ -13,5 +12,11 @@ public sealed class GameStats
         this.saveFile = saveFile;
     }
 
-    public void RecordVignetteChoice(string vignette, int conversation, int entryIndex, int choice) => throw new NotImplementedException("issue 5");
+    /// <summary>
+    /// Stores the chosen option under the entry that offered it.
+    /// </summary>
+    public void RecordVignetteChoice(string vignette, int conversation, int entryIndex, int choice)
+    {
+        this.saveFile.Config.SetValue(string.Format(VignetteChoiceKey, vignette, conversation, entryIndex), choice.ToString());
+    }
 }

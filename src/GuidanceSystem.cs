@@ -1,11 +1,10 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// Keeps in the save file which campaigns' guidance the player has seen.
+/// </summary>
 public sealed class GuidanceSystem
 {
+    private static readonly string GuidanceSeenKey = "Guidance/{0}";
+
     private readonly SaveData saveFile;
 
     public GuidanceSystem(SaveData saveFile)
@@ -13,5 +12,8 @@ public sealed class GuidanceSystem
         this.saveFile = saveFile;
     }
 
-    public void ReportCampaignGuidanceSeen(string campaignName) => throw new NotImplementedException("issue 5");
+    public void ReportCampaignGuidanceSeen(string campaignName)
+    {
+        this.saveFile.Config.SetValue(string.Format(GuidanceSeenKey, campaignName), true.ToString());
+    }
 }

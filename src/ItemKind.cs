@@ -1,9 +1,6 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// The kind of a campaign item.
+/// </summary>
 public enum ItemKind
 {
     Vignette

@@ -1,11 +1,10 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// Keeps each campaign's reported progress in the save file.
+/// </summary>
 public sealed class SavingSystem
 {
+    private static readonly string CampaignProgressKey = "Campaign/{0}";
+
     private readonly SaveData saveFile;
 
     public SavingSystem(SaveData saveFile)
@@ -13,5 +12,8 @@ public sealed class SavingSystem
         this.saveFile = saveFile;
     }
 
-    public void ReportCampaignProgress(string campaignName, int progress) => throw new NotImplementedException("issue 5");
+    public void ReportCampaignProgress(string campaignName, int progress)
+    {
+        this.saveFile.Config.SetValue(string.Format(CampaignProgressKey, campaignName), progress.ToString());
+    }
 }

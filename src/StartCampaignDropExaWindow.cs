@@ -1,13 +1,16 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
-public class StartCampaignDropExaWindow
+/// <summary>
+/// The desktop window that starts a campaign by dropping its first exa. It opens when one of the
+/// two first story vignettes ends.
+/// </summary>
+public sealed class StartCampaignDropExaWindow
 {
+    /// <summary>
+    /// 0 for the first campaign, 1 for the second.
+    /// </summary>
+    public readonly int CampaignIndex;
+
     public StartCampaignDropExaWindow(int campaignIndex)
     {
-        throw new NotImplementedException();
+        this.CampaignIndex = campaignIndex;
     }
 }

@@ -1,10 +1,13 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// Text helpers for the story screens.
+/// </summary>
 public static class TextHelper
 {
-    public static string FormatName(string name) => throw new NotImplementedException();
+    /// <summary>
+    /// A name as its nameplate shows it, in capitals: "Isadora" gives "ISADORA".
+    /// </summary>
+    public static string FormatName(string name)
+    {
+        return name.ToUpperInvariant();
+    }
 }

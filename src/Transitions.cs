@@ -1,12 +1,8 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
-public class Transitions
+/// <summary>
+/// The transitions screens pass to GameLogic.ChangeScreen.
+/// </summary>
+public static class Transitions
 {
-    public static Transition Out;
-
-    public static Transition In;
+    public static Transition Out = new Transition();
+    public static Transition In = new Transition();
 }

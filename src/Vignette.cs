@@ -1,18 +1,36 @@
-using System;
 using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
 
-public class Vignette
+/// <summary>
+/// The dialogue of a campaign: the pages of its story vignette, or the two conversations of its
+/// terminal.
+/// </summary>
+public sealed class Vignette
 {
-    public List<DialogueEntry> segments;
+    public List<DialogueEntry> segments = new List<DialogueEntry>();
+    public List<DialogueEntry> Guided0 = new List<DialogueEntry>();
+    public List<DialogueEntry> Guided1 = new List<DialogueEntry>();
 
-    public List<DialogueEntry> Guided0;
+    /// <summary>
+    /// Host labels for the puzzle vignette numbers (Puzzle.PlayerVignette, OpponentVignette).
+    /// </summary>
+    public static string[] Names = new string[]
+    {
+        "Vignette 0",
+        "Vignette 1",
+        "Vignette 2",
+        "Vignette 3",
+        "Vignette 4",
+        "Vignette 5",
+        "Vignette 6",
+        "Vignette 7",
+        "Vignette 8",
+        "Vignette 9",
+        "Vignette 10",
+        "Vignette 11"
+    };
 
-    public List<DialogueEntry> Guided1;
-
-    public static string[] Names;
-
-    public static string AttemptToRemoveVignetteEscapeCharacters(LocString text) => throw new NotImplementedException();
+    public static string AttemptToRemoveVignetteEscapeCharacters(LocString text)
+    {
+        return Utility.StripEscapeCharacters(text.GetText());
+    }
 }

@@ -1,9 +1,6 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// Who speaks a dialogue entry. Empty is a page with no speaker.
+/// </summary>
 public enum VignetteCharacter
 {
     Empty,

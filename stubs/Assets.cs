@@ -46,9 +46,9 @@ public static class Assets
 
         public static class VignetteVoices
         {
-            public static readonly Sound[] Voices01 = Voices(8);
+            public static readonly Sound[] Voices01 = Voices(3);
             public static readonly Sound[] Voices02 = Voices(8);
-            public static readonly Sound[] Voices03 = Voices(8);
+            public static readonly Sound[] Voices03 = Voices(2);
             public static readonly Sound[] Voices04 = Voices(8);
             public static readonly Sound[] Voices05 = Voices(8);
             public static readonly Sound[] Voices06 = Voices(8);
@@ -67,7 +67,7 @@ public static class Assets
             public static readonly Sound[] Vignette4 = Voices(8);
             public static readonly Sound[] Vignette5 = Voices(8);
             public static readonly Sound[] Vignette6 = Voices(8);
-            public static readonly Sound[] Vignette7 = Voices(8);
+            public static readonly Sound[] Vignette7 = Voices(4);
         }
     }
     public static class Textures
