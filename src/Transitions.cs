@@ -1,8 +1,8 @@
 /// <summary>
-/// The transitions screens pass to GameLogic.ChangeScreen.
+/// The transitions screens leave and enter with.
 /// </summary>
 public static class Transitions
 {
-    public static Transition Out = new Transition();
-    public static Transition In = new Transition();
+    public static readonly Transition Out = new Transition();
+    public static readonly Transition In = new Transition();
 }
