@@ -52,6 +52,11 @@ public sealed class GameLogic
     public IReadOnlyList<IScreen> Screens => this.screens;
 
     /// <summary>
+    /// The windows open on each type of screen.
+    /// </summary>
+    public readonly Dictionary<Type, List<object>> OpenWindows = new Dictionary<Type, List<object>>();
+
+    /// <summary>
     /// Runs frames until no screen is left or the window is closed.
     /// </summary>
     public void Run()
@@ -162,7 +167,19 @@ public sealed class GameLogic
         }
     }
 
-    public void OpenWindow<TScreen>(object window) => throw new NotImplementedException("issue 5");
+    /// <summary>
+    /// Keeps the window among the windows open on screens of type TScreen.
+    /// </summary>
+    public void OpenWindow<TScreen>(object window)
+    {
+        List<object> windows;
+        if (!this.OpenWindows.TryGetValue(typeof(TScreen), out windows))
+        {
+            windows = new List<object>();
+            this.OpenWindows[typeof(TScreen)] = windows;
+        }
+        windows.Add(window);
+    }
 
     private void StartTransition(Transition next, Action after)
     {

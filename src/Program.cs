@@ -35,6 +35,21 @@ public static class Program
             case "keys":
                 game.EnqueueScreen(new KeyboardScreen(game.KeyCapture));
                 break;
+            case "vignette":
+                game.EnqueueScreen(new VignetteScreen(args[1]));
+                break;
+            case "terminal":
+                // Ember2CutsceneScreen's default terminal position.
+                var terminalPosition = new Vector2(1390f, 892f);
+                if (args.Length > 2)
+                {
+                    game.EnqueueScreen(new Ember2CutsceneScreen(args[1], int.Parse(args[2]), terminalPosition, true, false, EmptyHolder.None));
+                }
+                else
+                {
+                    game.EnqueueScreen(new TerminalMenuScreen(CampaignLookup.Find(args[1]).GetValue(), terminalPosition));
+                }
+                break;
             default:
                 Console.Error.WriteLine(command + " is not available yet.");
                 break;
