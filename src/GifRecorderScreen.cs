@@ -157,7 +157,7 @@ public sealed class GifRecorderScreen : IScreen
 		if (Puzzles.Get(solution.GetPuzzleId()).Type == PuzzleType.Normal)
 		{
 			// The time uses hyphens because colons are not valid in file names.
-			fileName = string.Format("civilinspect '{0}' '{1}' ({2}~{3}~{4}).gif", AppInfo.Username, puzzleName, DateTime.Now.ToString("yyyy-MM-d HH-mm-ss"), solution.Statistics[ScoreMetric.Cycles], solution.Statistics[ScoreMetric.Size], solution.Statistics[ScoreMetric.Activity]);
+			fileName = string.Format("civilinspect '{0}' '{1}' ({2}~{3}~{4}~{5}).gif", AppInfo.Username, puzzleName, DateTime.Now.ToString("yyyy-MM-d HH-mm-ss"), solution.Statistics[ScoreMetric.Cycles], solution.Statistics[ScoreMetric.Size], solution.Statistics[ScoreMetric.Activity]);
 		}
 		else
 		{
@@ -1926,7 +1926,7 @@ public sealed class GifRecorderScreen : IScreen
 						// Find the palette color closest to this color.
 						int colorByteMatched = 0;
 						float lowestDelta = calculateDelta(x * 2, y * 2, z * 2, paletteBytes[0], paletteBytes[1], paletteBytes[2]);
-						for (int i = 1; i < 255; i++)
+						for (int i = 1; i < 256; i++)
 						{
 							float thisDelta = calculateDelta(x * 2, y * 2, z * 2, paletteBytes[i * 3], paletteBytes[i * 3 + 1], paletteBytes[i * 3 + 2]);
 							// The comparison is strict, so ties keep the lower palette index.

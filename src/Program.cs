@@ -22,6 +22,7 @@ public static class Program
 
         RegressionChecks.RunAllChecks();
         string dataFolder = Environment.GetEnvironmentVariable("EXA_DATA") ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Exa");
+        SolutionManager.Folder = Path.Combine(dataFolder, "solutions");
         SDL.SDL_Init(SDL.SDL_INIT_VIDEO);
         IntPtr handle = SDL.SDL_CreateWindow("Exa", SDL.SDL_WINDOWPOS_CENTERED, SDL.SDL_WINDOWPOS_CENTERED, 1280, 720, SDL.SDL_WindowFlags.SDL_WINDOW_SHOWN | SDL.SDL_WindowFlags.SDL_WINDOW_RESIZABLE);
         var game = new GameLogic(new WindowState(handle, IntPtr.Zero), new SaveData(Path.Combine(dataFolder, "save.cfg")));
@@ -51,14 +52,10 @@ public static class Program
                 }
                 break;
             case "gif":
-                SolutionManager.Folder = Path.Combine(dataFolder, "solutions");
                 game.EnqueueScreen(new GifRecorderScreen(SolutionManager.Get(int.Parse(args[1])), 0));
                 break;
             case "bake":
                 GifRecorderScreen.BakeColorLookupTables();
-                break;
-            default:
-                Console.Error.WriteLine(command + " is not available yet.");
                 break;
         }
 

@@ -63,7 +63,7 @@ public class GifRecorderTests : IDisposable
         var names = new List<string>();
         for (DateTime time = before.AddSeconds(-1); time <= after.AddSeconds(1); time = time.AddSeconds(1))
         {
-            names.Add(string.Format("civilinspect '{0}' 'Sample Network' ({1}~9~14).gif", AppInfo.Username, time.ToString("yyyy-MM-d HH-mm-ss")));
+            names.Add(string.Format("civilinspect '{0}' 'Sample Network' ({1}~9~14~3).gif", AppInfo.Username, time.ToString("yyyy-MM-d HH-mm-ss")));
         }
 
         Assert.Contains(Path.GetFileName(file), names);
@@ -114,13 +114,16 @@ public class GifRecorderTests : IDisposable
     {
         string vignettes = Path.Combine(this.folder, @"C:\Users\Casey\OneDrive\Explorer\problems\Burbank\Burbank\vignettes");
         Directory.CreateDirectory(vignettes);
-        // Scanned column by column: black, red, then green, blue.
-        using (var image = new Image<Rgba32>(2, 2))
+        // 256 colours, scanned column by column: the colour at (i, j) is palette entry 16 i + j.
+        using (var image = new Image<Rgba32>(16, 16))
         {
-            image[0, 0] = new Rgba32(0, 0, 0);
-            image[0, 1] = new Rgba32(255, 0, 0);
-            image[1, 0] = new Rgba32(0, 255, 0);
-            image[1, 1] = new Rgba32(0, 0, 255);
+            for (int i = 0; i < 16; i++)
+            {
+                for (int j = 0; j < 16; j++)
+                {
+                    image[i, j] = new Rgba32((byte)(16 * i), (byte)(16 * j), 0);
+                }
+            }
             image.SaveAsWebp(Path.Combine(vignettes, "scene.webp"), new WebpEncoder { FileFormat = WebpFileFormatType.Lossless });
         }
 
@@ -136,15 +139,14 @@ public class GifRecorderTests : IDisposable
         }
 
         byte[] bytes = File.ReadAllBytes(Path.Combine(vignettes, "scene.gif"));
-        Assert.Equal(new byte[] { 0, 0, 0, 255, 0, 0, 0, 255, 0, 0, 0, 255 }, bytes.Take(12).ToArray());
-        Assert.True(bytes.Skip(12).Take(768 - 12).All(b => b == 0));
+        Assert.Equal(new byte[] { 0, 0, 0, 0, 16, 0 }, bytes.Take(6).ToArray());
+        Assert.Equal(new byte[] { 240, 240, 0 }, bytes.Skip(765).Take(3).ToArray());
         byte[] table = Ionic.Zlib.ZlibStream.UncompressBuffer(bytes.Skip(768).ToArray());
         Assert.Equal(2097152, table.Length);
-        Assert.True(table.All(b => b <= 3));
-        // Index x + 128 y + 16384 z, each axis in steps of two levels.
+        // Index x + 128 y + 16384 z, each axis in steps of two levels, x red; the last entry counts.
         Assert.Equal(0, table[0]);
-        Assert.Equal(1, table[127]);
-        Assert.Equal(2, table[127 * 128]);
-        Assert.Equal(3, table[127 * 16384]);
+        Assert.Equal(1, table[8 * 128]);
+        Assert.Equal(16, table[8]);
+        Assert.Equal(255, table[120 + 120 * 128]);
     }
 }
