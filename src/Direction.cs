@@ -1,9 +1,3 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
 public enum Direction
 {
     Top

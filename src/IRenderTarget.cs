@@ -1,12 +1,11 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
+/// <summary>
+/// Something the renderer draws into and shows once a frame.
+/// </summary>
 public interface IRenderTarget
 {
     bool IsWindow();
+
     void Present();
+
     void Clear(Color color);
 }

@@ -1,9 +1,6 @@
-using System;
-using System.Collections.Generic;
-using Jint;
-using Jint.Native;
-using SDL2;
-
-public class ItemEffect
+/// <summary>
+/// The effect of a menu item.
+/// </summary>
+public sealed class ItemEffect
 {
 }
