@@ -33,9 +33,4 @@ public struct Range2
             }
         }
     }
-
-    public bool Contains(Index2 index)
-    {
-        return index.X >= this.Start.X && index.X < this.End.X && index.Y >= this.Start.Y && index.Y < this.End.Y;
-    }
 }
