@@ -723,7 +723,7 @@ public sealed class DiffReportEntry {
     /// <exception cref="InvalidProgramException">
     /// Thrown when the kind is unknown.
     /// </exception>
-    private string Describe()
+    public override string ToString()
     {
         // Each branch formats only the fields its kind sets, so null fields from other variants
         // never appear in the text.

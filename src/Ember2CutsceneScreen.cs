@@ -696,12 +696,12 @@ public sealed class Ember2CutsceneScreen : IScreen
     /// <summary>
     /// Clips are numbered by counting every line of every non-player entry in Guided0, in order.
     /// Example: entries Ember2 (2 lines), Player (3 lines), Ember2 (1 line) give the third entry
-    /// clip 2. Returns None for player entries or when no clip set exists. The array must hold a
-    /// clip for every counted line up to the current one.
+    /// clip 2. Returns None for player entries, in conversation 1, or when no clip set exists. The
+    /// array must hold a clip for every counted line up to the current one.
     /// </summary>
     private Maybe<Sound> GetLineIndexOfVoicelineForPart()
     {
-        if (!skips.HasValue())
+        if (!skips.HasValue() || conversation != 0)
         {
             return EmptyHolder.None;
         }

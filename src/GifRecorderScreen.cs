@@ -1942,7 +1942,7 @@ public sealed class GifRecorderScreen : IScreen
 				}
 			}
 
-			using (BinaryWriter writer = new BinaryWriter(File.OpenWrite(Path.ChangeExtension(file, @"gif"))))
+			using (BinaryWriter writer = new BinaryWriter(File.Create(Path.ChangeExtension(file, @"gif"))))
 			{
 				// The file holds the raw palette followed by the zlib-compressed table, beside the
 				// source image with a .gif extension.

@@ -42,6 +42,7 @@ public sealed class KeyboardScreen : IScreen
 					eventPool.bnk(pressed_key);
 
 					GameLogic.Current.ChangeScreen(Transitions.Out, Transitions.In);
+					break;
 				}
 			}
 		}

@@ -25,15 +25,15 @@ public sealed class RenderScope : System.IDisposable
 
     public void ApplyFullRestriction(bool b)
     {
-        IsVisible = !b || Parent.IsVisible;
-        IsEnabled = !b || Parent.IsEnabled;
-        IsSelectable = !b || Parent.IsSelectable;
-        IsPaused = !b || Parent.IsPaused;
+        IsVisible = !b && Parent.IsVisible;
+        IsEnabled = !b && Parent.IsEnabled;
+        IsSelectable = !b && Parent.IsSelectable;
+        IsPaused = b || Parent.IsPaused;
     }
 
     public void ApplyPartialRestriction(bool b)
     {
-        IsEnabled = !b || Parent.IsEnabled;
-        IsPaused = !b || Parent.IsPaused;
+        IsEnabled = !b && Parent.IsEnabled;
+        IsPaused = b || Parent.IsPaused;
     }
 }

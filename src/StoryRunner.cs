@@ -226,7 +226,8 @@ public sealed class OperandAccessor
 
     /// <summary>
     /// Checks access without consuming anything. M needs carry clear and an available neighbour,
-    /// and marks the exa as Reading even when the check fails. F needs a held file with data left.
+    /// and marks the exa as Reading even when the check fails. When op is also M, it fails, as only
+    /// one M read passes each cycle. F needs a held file with data left.
     /// When op is also F, two values must remain, e.g. offset 4 with Count 5 fails.
     /// </summary>
     private bool CanAccess(Operand op, Operand target)
@@ -234,7 +235,7 @@ public sealed class OperandAccessor
         if (target.EqualsRegister(Register.M))
         {
             this.exa.lastMemory = SimExaMemory.Reading;
-            if (!this.GetCarry() && this.FindAvailableExecutor().HasValue())
+            if (!this.GetCarry() && !op.EqualsRegister(Register.M) && this.FindAvailableExecutor().HasValue())
             {
                 return true;
             }
@@ -448,7 +449,7 @@ public sealed class OperandAccessor
                         this.exceptionCallback(this.exa, ErrorMessages.CannotWriteFile);
                         break;
                     }
-                    if (file.data.Count >= SimFile.maxFileSlots)
+                    if (this.exa.fileOffset >= file.data.Count && file.data.Count >= SimFile.maxFileSlots)
                     {
                         this.exceptionCallback(this.exa, ErrorMessages.FileFull);
                         break;

@@ -91,6 +91,19 @@ public class FoundationTests
     }
 
     [Fact]
+    public void ARestrictionHidesDisablesAndPausesAScopeAndNoneKeepsItsParents()
+    {
+        var parent = new RenderScope(null, null) { IsVisible = false, IsEnabled = true, IsSelectable = true };
+        var child = new RenderScope(parent, null);
+        child.ApplyFullRestriction(false);
+        Assert.Equal((false, true, true, false), (child.IsVisible, child.IsEnabled, child.IsSelectable, child.IsPaused));
+        child.ApplyFullRestriction(true);
+        Assert.Equal((false, false, false, true), (child.IsVisible, child.IsEnabled, child.IsSelectable, child.IsPaused));
+        child.ApplyPartialRestriction(false);
+        Assert.Equal((true, false), (child.IsEnabled, child.IsPaused));
+    }
+
+    [Fact]
     public void GeneralExtensionsSliceReadAndStack()
     {
         Assert.Equal("cdef", "abcdef".Slice(2, 10));

@@ -204,6 +204,11 @@ public class SimulationTests
         Assert.Equal(0, exas[1].Line);
         sim.Step();
         Assert.Equal(2, exas[1].x.IntValue);
+
+        // Both operands M would take two reads in one cycle, so the instruction waits.
+        sim = Create("ADDI M M X", "COPY 5 M");
+        sim.Step();
+        Assert.Equal(0, Exas(sim)[0].Line);
     }
 
     [Theory]
@@ -243,9 +248,17 @@ public class SimulationTests
         SimExa exa = Exas(sim)[0];
         OperandAccessor accessor = this.Accessor(sim, exa);
         accessor.WriteInt(Operand.Parse("F"), 1);
-        HeldFile(exa, FileFlags.Writable, 0).data.AddRange(Enumerable.Repeat(new ExaValue(0), SimFile.maxFileSlots - 3));
+        SimFile file = HeldFile(exa, FileFlags.Writable, SimFile.maxFileSlots);
+        file.data.AddRange(Enumerable.Repeat(new ExaValue(0), SimFile.maxFileSlots - 3));
         accessor.WriteInt(Operand.Parse("F"), 1);
         Assert.Equal(new[] { ErrorMessages.NoFileHeld, ErrorMessages.FileFull }, this.errors);
+
+        // A full file is still overwritten inside its data.
+        exa.fileOffset = 0;
+        accessor.WriteInt(Operand.Parse("F"), 1);
+        Assert.Equal(2, this.errors.Count);
+        Assert.Equal(1, file.data[0].IntValue);
+        Assert.Equal(SimFile.maxFileSlots, file.data.Count);
     }
 
     [Theory]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.InteropServices;
 using SDL2;
 using Xunit;
 
@@ -62,6 +63,28 @@ public class StartTests
         this.Press(SDL.SDL_Keycode.SDLK_ESCAPE);
         Assert.Empty(this.game.Screens);
         Assert.Empty(keys);
+    }
+
+    [Fact]
+    public void KeyCaptureHandsOnOneKeyWhenTwoAreHeld()
+    {
+        var keys = new List<SDL.SDL_Keycode>();
+        this.game.KeyCapture.Listeners += keys.Add;
+        this.game.EnqueueScreen(new KeyboardScreen(this.game.KeyCapture));
+        IntPtr state = SDL.SDL_GetKeyboardState(out int _);
+        Marshal.WriteByte(state, (int)SDL.SDL_Scancode.SDL_SCANCODE_A, 1);
+        Marshal.WriteByte(state, (int)SDL.SDL_Scancode.SDL_SCANCODE_B, 1);
+        try
+        {
+            this.game.Frame(0.016f);
+        }
+        finally
+        {
+            Marshal.WriteByte(state, (int)SDL.SDL_Scancode.SDL_SCANCODE_A, 0);
+            Marshal.WriteByte(state, (int)SDL.SDL_Scancode.SDL_SCANCODE_B, 0);
+        }
+        Assert.Single(keys);
+        Assert.Empty(this.game.Screens);
     }
 
     [Fact]
