@@ -168,7 +168,7 @@ public class CampaignTests
         CampaignItem campaign = CampaignLookup.Find(Terminal).GetValue();
         this.game.EnqueueScreen(Conversation(1, EmptyHolder.None));
         this.Frames(0.6f);
-        Assert.DoesNotContain(SoundPlayer.Playing, handle => Array.IndexOf(Assets.Sounds.VoiceLines.Vignette7, handle.Sound) >= 0);
+        Assert.DoesNotContain(Assets.Sounds.VoiceLines.Vignette7, Playing);
         this.Advance();
         Assert.True(Playing(Assets.Sounds.TerminalCrash));
         Assert.False(this.game.Music.Playing.HasValue());
