@@ -1,7 +1,7 @@
 public sealed class DataChunk
 {
-	public na Metadata;
-	public hp Body;
+	public ChunkMetadata Metadata;
+	public ChunkBody Body;
 	public uint Sequence;
 	public byte[] Bytes;
 }

@@ -1,5 +1,5 @@
-public sealed class ExpressionNode : so
+public sealed class ExpressionNode : Jint.Parser.Ast.SyntaxNode
 {
     public Jint.Parser.Ast.Expression SourceExpression;
-    public so Parent;
+    public Jint.Parser.Ast.SyntaxNode Parent;
 }

@@ -27,7 +27,7 @@ public sealed class GameLogic
     /// <summary>
     /// Hands on the key that the key-capture screen catches.
     /// </summary>
-    public readonly am<SDL.SDL_Keycode> KeyCapture = new am<SDL.SDL_Keycode>();
+    public readonly EventPool<SDL.SDL_Keycode> KeyCapture = new EventPool<SDL.SDL_Keycode>();
 
     private readonly List<IScreen> screens = new List<IScreen>();
     private Transition transition;

@@ -3,9 +3,9 @@ using System.Runtime.InteropServices;
 // Screen that waits until a keyboard key is pressed.
 public sealed class KeyboardScreen : IScreen
 {
-	public readonly am<SDL2.SDL.SDL_Keycode> Keyboard;
+	public readonly EventPool<SDL2.SDL.SDL_Keycode> Keyboard;
 
-	public KeyboardScreen(am<SDL2.SDL.SDL_Keycode> keyboard)
+	public KeyboardScreen(EventPool<SDL2.SDL.SDL_Keycode> keyboard)
 	{
 		this.Keyboard = keyboard;
 	}
@@ -37,9 +37,8 @@ public sealed class KeyboardScreen : IScreen
 				{
 					SoundPlayer.Play(Assets.Sounds.Click, 1f);
 
-					am<SDL2.SDL.SDL_Keycode> eventPool = Keyboard;
-					SDL2.SDL.SDL_Keycode pressed_key = SDL2.SDL.SDL_GetKeyFromScancode((SDL2.SDL.SDL_Scancode)scancode);
-					eventPool.bnk(pressed_key);
+					SDL2.SDL.SDL_Keycode pressedKey = SDL2.SDL.SDL_GetKeyFromScancode((SDL2.SDL.SDL_Scancode)scancode);
+					Keyboard.Raise(pressedKey);
 
 					GameLogic.Current.ChangeScreen(Transitions.Out, Transitions.In);
 					break;

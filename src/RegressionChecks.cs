@@ -10,25 +10,25 @@ internal sealed class RegressionChecks {
 		if (!Equals(actual, expected)) throw new InvalidStateException($"Regression check failed: {actual} is not {expected}.");
 	}
 	private static void CheckWriterReader() {
-		qh writer = new qh();
-		writer.fpb(1);
-		writer.fpf(2);
-		writer.fpf(-3);
-		writer.fpg(4);
-		writer.fpg(-5);
-		writer.fpj(6ul);
-		writer.fpl(-7f);
-		writer.fpm(StringLookup.Get(-1969180232));
-		fo reader = new fo(writer.fpd());
+		ByteWriter writer = new ByteWriter();
+		writer.WriteByte(1);
+		writer.WriteShort(2);
+		writer.WriteShort(-3);
+		writer.WriteInt(4);
+		writer.WriteInt(-5);
+		writer.WriteULong(6ul);
+		writer.WriteFloat(-7f);
+		writer.WriteString(StringLookup.Get(-1969180232));
+		ByteReader reader = new ByteReader(writer.ToArray());
 		{
-			Check(1 == reader.dih());
-			Check(2 == reader.dij());
-			Check(-3 == reader.dij());
-			Check(4 == reader.dik());
-			Check(-5 == reader.dik());
-			Check(6ul == reader.din());
-			Check(-7f == reader.dip());
-			Check(StringLookup.Get(-1969180232) == reader.diq());
+			Check(1 == reader.ReadByte());
+			Check(2 == reader.ReadShort());
+			Check(-3 == reader.ReadShort());
+			Check(4 == reader.ReadInt());
+			Check(-5 == reader.ReadInt());
+			Check(6ul == reader.ReadULong());
+			Check(-7f == reader.ReadFloat());
+			Check(StringLookup.Get(-1969180232) == reader.ReadString());
 		}
 	}
 	private static void CheckSimMath() {

@@ -6,11 +6,11 @@ public sealed class ShortArrayState : StateSource
     {
     }
 
-    public override qu CreateState()
+    public override SourceState CreateState()
     {
-        ii state = new ii();
-        state.dxj = this;
-        state.dxk = 0;
+        ShortArrayPosition state = new ShortArrayPosition();
+        state.Source = this;
+        state.Index = 0;
         return state;
     }
 }

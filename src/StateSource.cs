@@ -2,7 +2,7 @@ public abstract class StateSource
 {
     public string Name = StringLookup.Get(-1969046258);
 
-    public abstract qu CreateState();
+    public abstract SourceState CreateState();
 
     protected StateSource()
     {

@@ -15,9 +15,9 @@ public class FoundationTests
         MethodInfo check = typeof(RegressionChecks).GetMethod("Check", BindingFlags.NonPublic | BindingFlags.Static);
         var wrongSwizzle = Assert.Throws<TargetInvocationException>(() => checkEqual.Invoke(null, new object[] { Sim.mgk(3456, 321), 654 }));
         Assert.IsType<InvalidStateException>(wrongSwizzle.InnerException);
-        var writer = new qh();
-        writer.fpg(4);
-        var wrongRead = Assert.Throws<TargetInvocationException>(() => check.Invoke(null, new object[] { 5 == new fo(writer.fpd()).dik() }));
+        var writer = new ByteWriter();
+        writer.WriteInt(4);
+        var wrongRead = Assert.Throws<TargetInvocationException>(() => check.Invoke(null, new object[] { 5 == new ByteReader(writer.ToArray()).ReadInt() }));
         Assert.IsType<InvalidStateException>(wrongRead.InnerException);
     }
 

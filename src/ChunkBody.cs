@@ -1,6 +1,6 @@
 /// <summary>
 /// Body of a DataChunk.
 /// </summary>
-public sealed class hp
+public sealed class ChunkBody
 {
 }

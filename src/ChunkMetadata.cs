@@ -1,6 +1,6 @@
 /// <summary>
 /// Metadata of a DataChunk.
 /// </summary>
-public sealed class na
+public sealed class ChunkMetadata
 {
 }

@@ -1,6 +1,6 @@
 /// <summary>
 /// A state that a StateSource creates.
 /// </summary>
-public abstract class qu
+public abstract class SourceState
 {
 }

@@ -3,11 +3,11 @@ using System;
 /// <summary>
 /// Hands each value it is given to whoever listens.
 /// </summary>
-public sealed class am<T>
+public sealed class EventPool<T>
 {
     public event Action<T> Listeners;
 
-    public void bnk(T value)
+    public void Raise(T value)
     {
         if (this.Listeners != null)
         {

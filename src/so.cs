@@ -1,6 +1,0 @@
-/// <summary>
-/// Base of the syntax-tree wrapper nodes.
-/// </summary>
-public class so
-{
-}
