@@ -101,7 +101,7 @@ public static class Input
         return Encoding.UTF8.GetString(text.text, length);
     }
 
-    public static void bhs()
+    public static void PopScope()
     {
         Scopes.Pop();
     }

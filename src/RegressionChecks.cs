@@ -32,16 +32,16 @@ internal sealed class RegressionChecks {
 		}
 	}
 	private static void CheckSimMath() {
-		CheckEqual(Sim.mgk(3456, 321), 456);
-		CheckEqual(Sim.mgk(3456, 123), 654);
-		CheckEqual(Sim.mgk(3456, 111), 666);
-		CheckEqual(Sim.mgk(3456, 222), 555);
-		CheckEqual(Sim.mgk(3456, 333), 444);
-		CheckEqual(Sim.mgk(3456, 444), 333);
-		CheckEqual(Sim.mgk(-3456, 321), -456);
-		CheckEqual(Sim.mgk(3456, -321), -456);
-		CheckEqual(Sim.mgk(-3456, -321), 456);
-		CheckEqual(Sim.mgk(3456, 0), 0);
-		CheckEqual(Sim.mgk(3456, 555), 0);
+		CheckEqual(Sim.Swizzle(3456, 321), 456);
+		CheckEqual(Sim.Swizzle(3456, 123), 654);
+		CheckEqual(Sim.Swizzle(3456, 111), 666);
+		CheckEqual(Sim.Swizzle(3456, 222), 555);
+		CheckEqual(Sim.Swizzle(3456, 333), 444);
+		CheckEqual(Sim.Swizzle(3456, 444), 333);
+		CheckEqual(Sim.Swizzle(-3456, 321), -456);
+		CheckEqual(Sim.Swizzle(3456, -321), -456);
+		CheckEqual(Sim.Swizzle(-3456, -321), 456);
+		CheckEqual(Sim.Swizzle(3456, 0), 0);
+		CheckEqual(Sim.Swizzle(3456, 555), 0);
 	}
 }

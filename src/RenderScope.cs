@@ -21,19 +21,19 @@ public sealed class RenderScope : System.IDisposable
         }
     }
 
-    void System.IDisposable.Dispose() => Input.bhs();
+    void System.IDisposable.Dispose() => Input.PopScope();
 
-    public void ApplyFullRestriction(bool b)
+    public void ApplyFullRestriction(bool restricted)
     {
-        IsVisible = !b && Parent.IsVisible;
-        IsEnabled = !b && Parent.IsEnabled;
-        IsSelectable = !b && Parent.IsSelectable;
-        IsPaused = b || Parent.IsPaused;
+        IsVisible = !restricted && Parent.IsVisible;
+        IsEnabled = !restricted && Parent.IsEnabled;
+        IsSelectable = !restricted && Parent.IsSelectable;
+        IsPaused = restricted || Parent.IsPaused;
     }
 
-    public void ApplyPartialRestriction(bool b)
+    public void ApplyPartialRestriction(bool restricted)
     {
-        IsEnabled = !b && Parent.IsEnabled;
-        IsPaused = b || Parent.IsPaused;
+        IsEnabled = !restricted && Parent.IsEnabled;
+        IsPaused = restricted || Parent.IsPaused;
     }
 }

@@ -24,9 +24,9 @@ public class Sim
     /// <summary>
     /// Digit swizzle: each digit of the mask, ones first, picks the digit of the value at that
     /// place (1 = ones, up to 4); 0 or a digit over 4 gives 0. The sign is the product of both
-    /// signs. mgk(3456, 321) is 456 and mgk(3456, 123) is 654.
+    /// signs. Swizzle(3456, 321) is 456 and Swizzle(3456, 123) is 654.
     /// </summary>
-    public static int mgk(int value, int mask)
+    public static int Swizzle(int value, int mask)
     {
         int result = 0;
         int place = 1;
@@ -42,7 +42,7 @@ public class Sim
         return Math.Sign(value) * Math.Sign(mask) * result;
     }
 
-    public bool io;
+    public bool Carry;
 
     public bool IsTimeUp;
 
@@ -203,7 +203,7 @@ public class Sim
     public StepResult Step()
     {
         var result = new StepResult();
-        this.io = false;
+        this.Carry = false;
         this.Entities.RemoveAll(e => e is SimExa exa && exa.HasLeft);
         foreach (SimEntity entity in this.Entities)
         {
@@ -435,7 +435,7 @@ public class Sim
             case "MODI":
                 return a % b;
             default:
-                return mgk(a, b);
+                return Swizzle(a, b);
         }
     }
 

@@ -8,9 +8,9 @@ using System.Linq;
 public class SimHost
 {
     /// <summary>
-    /// Carry for exas whose M is not Normal (Sim.io is the Normal one).
+    /// Carry for exas whose M is not Normal (Sim.Carry is the Normal one).
     /// </summary>
-    public bool story;
+    public bool Carry;
 
     public readonly List<Label> vars = new List<Label>();
 

@@ -147,22 +147,22 @@ public sealed class OperandAccessor
     private readonly SimExa exa;
     private readonly System.Collections.Generic.IEnumerable<SimExa> adjacency;
     private readonly Action<SimExa, string> exceptionCallback;
-    private readonly CharacterStoryRunner instance;
+    private readonly CharacterStoryRunner storyRunner;
     private readonly System.Collections.Generic.List<BatchedMemoryChange> batchList;
     private readonly Action wakeCallback;
 
-    public OperandAccessor(Sim sim, SimExa exa, System.Collections.Generic.IEnumerable<SimExa> adjacency, CharacterStoryRunner instance, Action<SimExa, string> exceptionCallback, System.Collections.Generic.List<BatchedMemoryChange> batchList, Action wakeCallback)
+    public OperandAccessor(Sim sim, SimExa exa, System.Collections.Generic.IEnumerable<SimExa> adjacency, CharacterStoryRunner storyRunner, Action<SimExa, string> exceptionCallback, System.Collections.Generic.List<BatchedMemoryChange> batchList, Action wakeCallback)
     {
         this.sim = sim;
         this.exa = exa;
         this.adjacency = adjacency;
         this.exceptionCallback = exceptionCallback;
-        this.instance = instance;
+        this.storyRunner = storyRunner;
         this.batchList = batchList;
         this.wakeCallback = wakeCallback;
     }
 
-    private SimHost State() => this.exa.LogicHost();
+    private SimHost Host() => this.exa.LogicHost();
 
     /// <summary>
     /// First neighbour, in adjacency order, that has a value in memory and that Sim.CanSteal
@@ -189,11 +189,11 @@ public sealed class OperandAccessor
     {
         if (this.exa.memoryType == SimExaMemoryType.Normal)
         {
-            return this.sim.io;
+            return this.sim.Carry;
         }
         else
         {
-            return this.exa.LogicHost().story;
+            return this.exa.LogicHost().Carry;
         }
     }
 
@@ -201,11 +201,11 @@ public sealed class OperandAccessor
     {
         if (this.exa.memoryType == SimExaMemoryType.Normal)
         {
-            this.sim.io = value;
+            this.sim.Carry = value;
         }
         else
         {
-            this.exa.LogicHost().story = value;
+            this.exa.LogicHost().Carry = value;
         }
     }
 
@@ -292,9 +292,7 @@ public sealed class OperandAccessor
         }
         else if (op.Type == OperandType.Register)
         {
-            var register = op.Register;
-
-            switch (register)
+            switch (op.Register)
             {
                 case Register.X:
                     return this.exa.x;
@@ -304,7 +302,7 @@ public sealed class OperandAccessor
                 // carry and queues a message animation. It throws when no neighbour is available,
                 // the same condition CanAccess checks.
                 case Register.M:
-                    if (DictionaryHelper.TryGetValue<SimExa>(this.FindAvailableExecutor(), out var n) && DictionaryHelper.TryGetValue<ExaValue>(n.memory, out var nval))
+                    if (DictionaryHelper.TryGetValue<SimExa>(this.FindAvailableExecutor(), out var n) && DictionaryHelper.TryGetValue<ExaValue>(n.memory, out var message))
                     {
                         n.lastMemory = SimExaMemory.None;
                         n.memory = EmptyHolder.None;
@@ -317,9 +315,9 @@ public sealed class OperandAccessor
                             From = n,
                             ToIndex = this.exa.GetPosition(),
                             To = this.exa,
-                            FromMessage = nval,
+                            FromMessage = message,
                         });
-                        return nval;
+                        return message;
                     }
                     throw new InvalidStateException(StringLookup.Get(-1968989508));
                 // Returns the value at the file offset and moves the offset on by one.
@@ -353,11 +351,11 @@ public sealed class OperandAccessor
         {
             // Only Word labels can be read. Other label types report InvalidRead, and unknown
             // names report UnknownLabel.
-            if (TryLabel(this.State(), op.Identifier, out var label))
+            if (TryLabel(this.Host(), op.Identifier, out var label))
             {
                 if (label.type == LabelType.Word)
                 {
-                    return this.instance.ReadWordLabel(label, false, this.exa.showEntLabels, true);
+                    return this.storyRunner.ReadWordLabel(label, false, this.exa.showEntLabels, true);
                 }
                 else
                 {
@@ -387,7 +385,7 @@ public sealed class OperandAccessor
         }
         else if (target.Type == OperandType.Label)
         {
-            if (TryLabel(this.State(), target.Identifier, out var label))
+            if (TryLabel(this.Host(), target.Identifier, out var label))
             {
                 return !label.locked;
             }
@@ -423,8 +421,7 @@ public sealed class OperandAccessor
 
         if (target.Type == OperandType.Register)
         {
-            var register = target.Register;
-            switch (register)
+            switch (target.Register)
             {
                 case Register.X:
                     this.exa.x = value;
@@ -488,8 +485,8 @@ public sealed class OperandAccessor
                     if (value.IntValue.Value < 0) break;
                     if (value.IntValue.Value >= 1000) break;
                     {
-                        int value3 = Sim.Digit(value.IntValue.Value, 3);
-                        if (value3 == 3)
+                        int mode = Sim.Digit(value.IntValue.Value, 3);
+                        if (mode == 3)
                         {
                             int row = value.IntValue.Value % 100;
                             SpecialPuzzleLogics.walkingBug.SetRowBits(this.exa.g_p, row);
@@ -497,17 +494,17 @@ public sealed class OperandAccessor
                         }
                         else
                         {
-                            int ones = Sim.Digit(value.IntValue.Value, 2);
-                            int index = Sim.Digit(value.IntValue.Value, 1) * 10 + ones;
-                            if (value3 == 0)
+                            int tens = Sim.Digit(value.IntValue.Value, 2);
+                            int index = Sim.Digit(value.IntValue.Value, 1) * 10 + tens;
+                            if (mode == 0)
                             {
                                 this.exa.g_p[index] = false;
                             }
-                            else if (value3 == 1)
+                            else if (mode == 1)
                             {
                                 this.exa.g_p[index] = true;
                             }
-                            else if (value3 == 2)
+                            else if (mode == 2)
                             {
                                 this.exa.g_p[index] = !this.exa.g_p[index];
                             }
@@ -534,7 +531,7 @@ public sealed class OperandAccessor
         {
             // Label writes are queued rather than applied. The label is then locked, so IsWritable
             // reports false for it.
-            if (TryLabel(this.State(), target.Identifier, out var label))
+            if (TryLabel(this.Host(), target.Identifier, out var label))
             {
                 this.batchList.Add(new BatchedMemoryChange(label, value, this.exa));
                 label.locked = true;
@@ -553,11 +550,11 @@ public sealed class OperandAccessor
     /// <summary>
     /// Linear scan over the host's vars; the first label with a matching id wins.
     /// </summary>
-    private static bool TryLabel(SimHost state, string s, out Label label)
+    private static bool TryLabel(SimHost host, string id, out Label label)
     {
-        foreach (var l in state.vars)
+        foreach (var l in host.vars)
         {
-            if (l.id == s)
+            if (l.id == id)
             {
                 label = l;
                 return true;

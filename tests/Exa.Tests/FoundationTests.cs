@@ -13,7 +13,7 @@ public class FoundationTests
         RegressionChecks.RunAllChecks();
         MethodInfo checkEqual = typeof(RegressionChecks).GetMethod("CheckEqual", BindingFlags.NonPublic | BindingFlags.Static);
         MethodInfo check = typeof(RegressionChecks).GetMethod("Check", BindingFlags.NonPublic | BindingFlags.Static);
-        var wrongSwizzle = Assert.Throws<TargetInvocationException>(() => checkEqual.Invoke(null, new object[] { Sim.mgk(3456, 321), 654 }));
+        var wrongSwizzle = Assert.Throws<TargetInvocationException>(() => checkEqual.Invoke(null, new object[] { Sim.Swizzle(3456, 321), 654 }));
         Assert.IsType<InvalidStateException>(wrongSwizzle.InnerException);
         var writer = new ByteWriter();
         writer.WriteInt(4);

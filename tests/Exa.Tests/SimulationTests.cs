@@ -199,7 +199,7 @@ public class SimulationTests
         var sim = Create("COPY M X", "COPY M X", "COPY 1 M", "COPY 2 M");
         SimExa[] exas = Exas(sim);
         sim.Step();
-        Assert.True(sim.io);
+        Assert.True(sim.Carry);
         Assert.Equal(1, exas[0].x.IntValue);
         Assert.Equal(0, exas[1].Line);
         sim.Step();
