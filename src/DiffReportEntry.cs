@@ -802,7 +802,7 @@ public sealed class DiffReportEntry {
         /// <summary>
         /// Kind is private, so callers learn the kind only through the Is methods, the Get methods,
         /// the If methods or Match. A new value also needs its own factory, Is method, fields
-        /// struct, Get method, If method, Match branch and Describe branch. Without the Describe
+        /// struct, Get method, If method, Match branch and ToString branch. Without the ToString
         /// branch, the new kind reaches the default there and throws.
         /// </summary>
         FileIsCorrect,

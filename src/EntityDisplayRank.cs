@@ -17,10 +17,10 @@ public struct EntityDisplayRank : IComparable<EntityDisplayRank>
     public static readonly int ExtraRank = 9001;
 
     #region Methods
-    public EntityDisplayRank(int divisionsCount, int subdivision)
+    public EntityDisplayRank(int tier, int order)
     {
-        Tier = divisionsCount;
-        Order = subdivision;
+        Tier = tier;
+        Order = order;
     }
 
     public int CompareTo(EntityDisplayRank other)

@@ -63,7 +63,7 @@ public struct EntityID
         {
             switch (a.Type)
             {
-                case (EntityKind.Exa):
+                case EntityKind.Exa:
                     return a.Number == b.Number;
                 default:
                     return a.Hostname == b.Hostname && a.Number == b.Number;
@@ -84,9 +84,9 @@ public struct EntityID
         {
             switch (Type)
             {
-                case (EntityKind.Exa):
+                case EntityKind.Exa:
                     return string.Format(StringLookup.Get(-1969089858), Number);
-                case (EntityKind.File):
+                case EntityKind.File:
                     if (Hostname.HasValue())
                     {
                         return string.Format(StringLookup.Get(-1969089724), Number, Hostname.GetValue());

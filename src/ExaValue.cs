@@ -68,9 +68,7 @@ public struct ExaValue
         }
         for (int i = 0; i < a.Count; i += 1)
         {
-            var lhs = a[i];
-            var rhs = b[i];
-            if (!lhs.EqualsValue(rhs))
+            if (!a[i].EqualsValue(b[i]))
             {
                 return false;
             }
@@ -143,12 +141,12 @@ public struct ExaValue
 
 public static class ExaValueExtensions
 {
-    public static ExaValue[] ToExaValues(this IEnumerable<int> texts)
+    public static ExaValue[] ToExaValues(this IEnumerable<int> numbers)
     {
-        return texts.Select((value) => new ExaValue(value)).ToArray();
+        return numbers.Select((value) => new ExaValue(value)).ToArray();
     }
 
-    public static ExaValue[] ToExaValues2(this IEnumerable<string> texts)
+    public static ExaValue[] ToExaValues(this IEnumerable<string> texts)
     {
         return texts.Select((value) => new ExaValue(value)).ToArray();
     }

@@ -35,7 +35,7 @@ public class FoundationTests
         Assert.True(new ExaValue(-1).IsTruthy());
         Assert.True(new ExaValue("").IsTruthy());
         Assert.True(ExaValue.AreListsEqual(new[] { 1, 2 }.ToExaValues(), new[] { 1, 2 }.ToExaValues()));
-        Assert.False(ExaValue.AreListsEqual(new[] { 1 }.ToExaValues(), new[] { "1" }.ToExaValues2()));
+        Assert.False(ExaValue.AreListsEqual(new[] { 1 }.ToExaValues(), new[] { "1" }.ToExaValues()));
     }
 
     [Fact]
