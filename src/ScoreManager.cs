@@ -45,55 +45,55 @@ public sealed class ScoreManager
     /// Every metric in Metrics must be present in scores. A missing one throws
     /// InvalidStateException after earlier metrics were already copied onto bestSolution.
     /// </summary>
-    public void SaveScores(Solution bestSolution, Dictionary<ScoreMetric, int> scores, bool updatePerks)
+    public void SaveScores(Solution bestSolution, Dictionary<ScoreMetric, int> scores, bool updateScores)
     {
         foreach (var scoreCategory in ScoreManager.Metrics)
         {
-            int num;
-            if (scores.TryGetValue(scoreCategory, out num))
+            int score;
+            if (scores.TryGetValue(scoreCategory, out score))
             {
-                bestSolution.Statistics[scoreCategory] = num;
+                bestSolution.Statistics[scoreCategory] = score;
                 continue;
             }
             throw new InvalidStateException($"scores doesn't contain {scoreCategory}");
         }
 
         bestSolution.RebuildEnergySurvey();
-        var q = Puzzles.Has(bestSolution.GetPuzzle());
-        if (updatePerks && q.Status != SolveStatus.None)
+        var puzzle = Puzzles.Has(bestSolution.GetPuzzle());
+        if (updateScores && puzzle.Status != SolveStatus.None)
         {
-            foreach (var scoreCategory2 in ScoreManager.Metrics)
+            foreach (var scoreCategory in ScoreManager.Metrics)
             {
                 // Keeps the lower of the new and stored value. With nothing stored, int.MaxValue
                 // lets the new score win. For example, new 40 against stored 35 keeps 35.
-                int num2 = Math.Min(scores[scoreCategory2], GameLogic.Current.SaveFile.GetMetric(bestSolution.GetPuzzle(), scoreCategory2).Else(2147483647));
-                GameLogic.Current.SaveFile.SetMetric(bestSolution.GetPuzzle(), scoreCategory2, num2);
+                int best = Math.Min(scores[scoreCategory], GameLogic.Current.SaveFile.GetMetric(bestSolution.GetPuzzle(), scoreCategory).Else(int.MaxValue));
+                GameLogic.Current.SaveFile.SetMetric(bestSolution.GetPuzzle(), scoreCategory, best);
             }
 
-            var cdl = ScoreManager.GetCategoryDataLeaderboard(GameLogic.Current.SaveFile.GetUserId());
-            var dictionary2 = new Dictionary<string, string>();
+            var userLeaderboard = ScoreManager.GetCategoryDataLeaderboard(GameLogic.Current.SaveFile.GetUserId());
+            var uploadedScores = new Dictionary<string, string>();
             foreach (var category in ScoreManager.Metrics)
             {
                 // The upload carries the new scores as given, not the stored minimums.
-                dictionary2[GetScoreKey(bestSolution.GetPuzzle(), category)] =
+                uploadedScores[GetScoreKey(bestSolution.GetPuzzle(), category)] =
                     scores[category].ToString();
             }
 
-            GameLogic.Current.PastLeaderboardClient.SaveScores(cdl, dictionary2, _ => { }, () => { });
+            GameLogic.Current.PastLeaderboardClient.SaveScores(userLeaderboard, uploadedScores, _ => { }, () => { });
             GameLogic.Current.StarryPastLeaderboardClient.SubmitScore(bestSolution.GetPuzzle().ID, scores[ScoreMetric.Cycles], scores[ScoreMetric.Size], scores[ScoreMetric.Activity]);
         }
 
-        // Without updatePerks, a tracked puzzle is only flagged solved and no metric is touched.
-        if (!updatePerks && q.Status != SolveStatus.None)
+        // Without updateScores, a tracked puzzle is only flagged solved and no metric is touched.
+        if (!updateScores && puzzle.Status != SolveStatus.None)
         {
             GameLogic.Current.SaveFile.MarkSolved(bestSolution.GetPuzzle());
         }
 
-        // Puzzles with status None never get metrics. Their q.Record overwrites the stored uint
+        // Puzzles with status None never get metrics. Their puzzle.Record overwrites the stored uint
         // record every time.
-        if (q.Status == SolveStatus.None)
+        if (puzzle.Status == SolveStatus.None)
         {
-            GameLogic.Current.SaveFile.SetUintRecord(bestSolution.GetPuzzle(), q.Record);
+            GameLogic.Current.SaveFile.SetUintRecord(bestSolution.GetPuzzle(), puzzle.Record);
         }
     }
 
@@ -101,24 +101,24 @@ public sealed class ScoreManager
     {
         // The key is the puzzle ID and metric number, for example "12:0", with ":suffix" appended
         // when the puzzle has a variant.
-        var str = $"{puzzle.ID}:{(int)category}";
-        Puzzles.Has(puzzle).Variant.IfSome(suffix => { str = $"{str}:{suffix}"; });
-        return str;
+        var key = $"{puzzle.ID}:{(int)category}";
+        Puzzles.Has(puzzle).Variant.IfSome(suffix => { key = $"{key}:{suffix}"; });
+        return key;
     }
 
     /// <summary>
     /// Only Normal and Production puzzles are listed, with one key per metric.
     /// </summary>
-    private IEnumerable<string> GetPuzzlesInCategory()
+    private IEnumerable<string> GetScoreKeys()
     {
-        foreach (var q in Puzzles.All())
+        foreach (var puzzle in Puzzles.All())
         {
-            var status = Puzzles.Has(q).Status;
+            var status = Puzzles.Has(puzzle).Status;
             if (status == SolveStatus.Normal || status == SolveStatus.Production)
             {
                 foreach (var category in ScoreManager.Metrics)
                 {
-                    yield return GetScoreKey(q, category);
+                    yield return GetScoreKey(puzzle, category);
                 }
             }
         }
@@ -126,16 +126,16 @@ public sealed class ScoreManager
 
     public void RenewLeaderboardScores()
     {
-        var ctd = GetNumberOfPlayersLeaderboard();
-        var d = new Dictionary<string, string>();
-        foreach (var str2 in GetPuzzlesInCategory())
+        var leaderboard = GetNumberOfPlayersLeaderboard();
+        var requestedKeys = new Dictionary<string, string>();
+        foreach (var key in GetScoreKeys())
         {
             // Each key is sent with an empty value. The response bytes are handled by
             // LeaderboardScoresRetrieved.
-            d[str2] = string.Empty;
+            requestedKeys[key] = string.Empty;
         }
 
-        GameLogic.Current.PastLeaderboardClient.SaveScores(ctd, d, LeaderboardScoresRetrieved, () => { });
+        GameLogic.Current.PastLeaderboardClient.SaveScores(leaderboard, requestedKeys, LeaderboardScoresRetrieved, () => { });
     }
 
     public Dictionary<ScoreMetric, MetricScore> GetMetricScores(Puzzle puzzle,
@@ -144,48 +144,48 @@ public sealed class ScoreManager
         var dictionary = new Dictionary<ScoreMetric, MetricScore>();
         foreach (var category in ScoreManager.Metrics)
         {
-            dictionary[category] = GetScoreForSolutionsForGoalResults(puzzle, solution, category);
+            dictionary[category] = GetMetricScore(puzzle, solution, category);
         }
 
         return dictionary;
     }
 
-    private MetricScore GetScoreForSolutionsForGoalResults(Puzzle puzzle, Maybe<Solution> solution,
+    private MetricScore GetMetricScore(Puzzle puzzle, Maybe<Solution> solution,
         ScoreMetric scoreCategory)
     {
-        var g = new MetricScore();
-        g.Category = scoreCategory;
-        g.Name = GetScoreKey(puzzle, scoreCategory);
-        g.AllScores = EmptyHolder.None;
+        var metricScore = new MetricScore();
+        metricScore.Category = scoreCategory;
+        metricScore.Name = GetScoreKey(puzzle, scoreCategory);
+        metricScore.AllScores = EmptyHolder.None;
         if (solution.HasValue())
         {
-            g.Result = DictionaryHelper.GetValueOrNull(solution.GetValue().Statistics, scoreCategory);
+            metricScore.Result = DictionaryHelper.GetValueOrNull(solution.GetValue().Statistics, scoreCategory);
         }
 
-        g.Best = GameLogic.Current.SaveFile.GetMetric(puzzle, scoreCategory);
+        metricScore.Best = GameLogic.Current.SaveFile.GetMetric(puzzle, scoreCategory);
         // The text is "score,count,count,...". The first number becomes Score and the rest are
         // scaled by their maximum. For example, "50,2,4,1" gives Score 50 and Percentile [0.5, 1,
-        // 0.25]. Any parse failure leaves AllScores as EmptyHolder.Empty.
+        // 0.25]. Any parse failure leaves AllScores as EmptyHolder.None.
         try
         {
-            string str;
-            if (SatisfyingPuzzleNumberDistributionText.TryGetValue(g.Name, out str))
+            string distribution;
+            if (SatisfyingPuzzleNumberDistributionText.TryGetValue(metricScore.Name, out distribution))
             {
-                var int2 = str.Split(',').Select(s => int.Parse(s)).ToArray();
-                if (int2.Length >= 2)
+                var numbers = distribution.Split(',').Select(s => int.Parse(s)).ToArray();
+                if (numbers.Length >= 2)
                 {
-                    var list = int2.Skip(1).Select(x => (float)x).ToList();
-                    var num = list.Max();
+                    var list = numbers.Skip(1).Select(x => (float)x).ToList();
+                    var maxCount = list.Max();
                     // All-zero counts are left at zero instead of being divided by zero.
-                    if (num > 0f)
+                    if (maxCount > 0f)
                     {
                         for (var i = 0; i < list.Count; i++)
                         {
-                            list[i] /= num;
+                            list[i] /= maxCount;
                         }
                     }
 
-                    g.AllScores = new CurveData { Score = int2[0], Percentile = list.ToArray() };
+                    metricScore.AllScores = new CurveData { Score = numbers[0], Percentile = list.ToArray() };
                 }
             }
         }
@@ -193,7 +193,7 @@ public sealed class ScoreManager
         {
         }
 
-        return g;
+        return metricScore;
     }
 
     /// <summary>
@@ -201,14 +201,14 @@ public sealed class ScoreManager
     /// colon, as keys hold colons too; lines without a colon are skipped, and a repeated key keeps
     /// its last value.
     /// </summary>
-    private void LeaderboardScoresRetrieved(byte[] ltd)
+    private void LeaderboardScoresRetrieved(byte[] compressed)
     {
-        var b3 = ZlibStream.UncompressString(ltd);
-        foreach (var t in b3.Split('\n'))
+        var text = ZlibStream.UncompressString(compressed);
+        foreach (var line in text.Split('\n'))
         {
-            var split = t.Trim().LastIndexOf(':');
-            if (split < 0) continue;
-            SatisfyingPuzzleNumberDistributionText[t.Trim().Substring(0, split)] = t.Trim().Substring(split + 1);
+            var colonIndex = line.Trim().LastIndexOf(':');
+            if (colonIndex < 0) continue;
+            SatisfyingPuzzleNumberDistributionText[line.Trim().Substring(0, colonIndex)] = line.Trim().Substring(colonIndex + 1);
         }
     }
 }

@@ -64,18 +64,18 @@ public class ScoreManagerTests : IDisposable
     }
 
     /// <summary>
-    /// Without updatePerks a tracked puzzle is only marked solved; an untracked one (status None)
+    /// Without updateScores a tracked puzzle is only marked solved; an untracked one (status None)
     /// only gets its record. Neither touches the metrics or the leaderboards.
     /// </summary>
     [Theory]
     [InlineData(1, false)]
     [InlineData(12, true)]
     [InlineData(12, false)]
-    public void SavingWithoutLeaderboardMarksSolvedOrWritesTheRecord(int puzzleId, bool updatePerks)
+    public void SavingWithoutLeaderboardMarksSolvedOrWritesTheRecord(int puzzleId, bool updateScores)
     {
         GameLogic game = this.Start();
         Puzzle puzzle = Puzzles.Get(puzzleId);
-        game.Scores.SaveScores(new Solution { PuzzleId = puzzleId }, Scores(20, 5, 1), updatePerks);
+        game.Scores.SaveScores(new Solution { PuzzleId = puzzleId }, Scores(20, 5, 1), updateScores);
         game.Scores.RenewLeaderboardScores();
 
         bool tracked = puzzle.Status != SolveStatus.None;
