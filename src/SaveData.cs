@@ -41,13 +41,13 @@ public sealed class SaveData
     /// </summary>
     public string GetUserId()
     {
-        var n = Config.GetValue(UserIdKey);
-        if (!n.HasValue())
+        var userId = Config.GetValue(UserIdKey);
+        if (!userId.HasValue())
         {
-            n = Utility.GetRandomName(GameConstants.Random, 18);
-            Config.SetValue(UserIdKey, n.GetValue());
+            userId = Utility.GetRandomName(GameConstants.Random, 18);
+            Config.SetValue(UserIdKey, userId.GetValue());
         }
-        return n.GetValue();
+        return userId.GetValue();
     }
 
     /// <summary>
@@ -138,10 +138,10 @@ public sealed class SaveData
 
     public string[] GetTags()
     {
-        var dc = Config.GetValue(DifficultyCategoriesKey);
+        var tags = Config.GetValue(DifficultyCategoriesKey);
         // Entries are trimmed, so a stored "a, b" reads back as "a" and "b". A tag holding a comma
         // comes back split in two, because SetTags joins without escaping.
-        return !dc.HasValue() ? new string[0] : (from x in dc.GetValue().Split(',') select x.Trim()).ToArray();
+        return !tags.HasValue() ? new string[0] : (from x in tags.GetValue().Split(',') select x.Trim()).ToArray();
     }
 
     public void SetTags(string[] value)
@@ -154,9 +154,9 @@ public sealed class SaveData
         // genericPuzzle true uses suffix 0 and false uses suffix 1, so the two lists for one
         // category are stored under separate keys.
         string key = string.Format(CategoryPuzzlesKey, category, genericPuzzle ? 0 : 1);
-        var pl = Config.GetValue(key);
-        if (!pl.HasValue()) return new int[0];
-        return (from n in pl.GetValue().Split(',') select int.Parse(n)).ToArray();
+        var list = Config.GetValue(key);
+        if (!list.HasValue()) return new int[0];
+        return (from n in list.GetValue().Split(',') select int.Parse(n)).ToArray();
     }
 
     public void SetIntList(string category, bool genericPuzzle, int[] value)
@@ -253,9 +253,9 @@ public sealed class SaveData
 		return Config.GetValueAs<int>(int.TryParse, LevelKey).Else(0);
 	}
 	
-	public void SetLevel(int anInt)
+	public void SetLevel(int level)
 	{
-		Config.SetValue(LevelKey, anInt.ToString());
+		Config.SetValue(LevelKey, level.ToString());
 	}
 
     /// <summary>
@@ -265,21 +265,20 @@ public sealed class SaveData
     /// </summary>
     public System.Tuple<long, int>[] GetHistory()
     {
-        var alienLeaderboard = new List<System.Tuple<long, int>>();
+        var history = new List<System.Tuple<long, int>>();
         foreach (var line in Config.GetValue(HistoryKey).Else(string.Empty).Split(';'))
         {
             var parts = line.Split(',');
             if (parts.Length != 2) continue;
-            alienLeaderboard.Add(System.Tuple.Create(long.Parse(parts[0]), int.Parse(parts[1])));
+            history.Add(System.Tuple.Create(long.Parse(parts[0]), int.Parse(parts[1])));
         }
-        return alienLeaderboard.ToArray();
+        return history.ToArray();
     }
 
     public void SetHistory(System.Tuple<long, int>[] value)
     {
         // Produces the same "a,b;c,d" layout that GetHistory splits.
-        var token = string.Join(";", value.Select(item => $"{item.Item1},{item.Item2}"));
-        Config.SetValue(HistoryKey, token);
+        Config.SetValue(HistoryKey, string.Join(";", value.Select(item => $"{item.Item1},{item.Item2}")));
     }
 
     public bool IsVignetteFinished(string vignetteId, int conversation)
@@ -291,4 +290,4 @@ public sealed class SaveData
     {
         Config.SetValue(string.Format(VignetteFinishedKey, vignetteId, conversation), true.ToString());
     }
-};
+}
