@@ -8,7 +8,7 @@ using Jint.Parser.Ast;
 /// Scope node of the script syntax tree. It starts with an empty declarations list; names, children
 /// and owner start null.
 /// </summary>
-public sealed class ScopeNode : SyntaxNode, INamedScope, IVariableScope, IFunctionScope
+public sealed class ScopeNode : SyntaxNode, INamedScope, Jint.Parser.IVariableScope, Jint.Parser.IFunctionScope
 {
     private Identifier name;
     private System.Collections.Generic.IEnumerable<Identifier> names;
@@ -61,6 +61,14 @@ public sealed class ScopeNode : SyntaxNode, INamedScope, IVariableScope, IFuncti
     {
         this.declarations = value;
     }
+
+    System.Collections.Generic.IList<VariableDeclaration> Jint.Parser.IVariableScope.VariableDeclarations
+    {
+        get => this.GetDeclarations();
+        set => this.SetDeclarations(value);
+    }
+
+    System.Collections.Generic.IList<FunctionDeclaration> Jint.Parser.IFunctionScope.FunctionDeclarations { get; set; }
 
     public System.Collections.Generic.IList<ScopeNode> GetChildren() => this.children;
 
