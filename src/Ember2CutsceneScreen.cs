@@ -61,7 +61,7 @@ public sealed class Ember2CutsceneScreen : IScreen
     /// selection menu.
     /// </summary>
     private static Time lastTerminalFlickerTime;
-    private static readonly Vector2 defaultBasePosition = new Vector2(1390f, 892f);
+    internal static readonly Vector2 defaultBasePosition = new Vector2(1390f, 892f);
     private static readonly float terminalEffectQuickness = 1.5f;
     private static float timeTilOscilloscopePhase = 0f;
     private static float timeTilOscilloscopeOffset = 0f;

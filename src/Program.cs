@@ -24,7 +24,7 @@ public static class Program
         string dataFolder = Environment.GetEnvironmentVariable("EXA_DATA") ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Exa");
         SolutionManager.Folder = Path.Combine(dataFolder, "solutions");
         SDL.SDL_Init(SDL.SDL_INIT_VIDEO);
-        IntPtr handle = SDL.SDL_CreateWindow("Exa", SDL.SDL_WINDOWPOS_CENTERED, SDL.SDL_WINDOWPOS_CENTERED, 1280, 720, SDL.SDL_WindowFlags.SDL_WINDOW_SHOWN | SDL.SDL_WindowFlags.SDL_WINDOW_RESIZABLE);
+        IntPtr handle = SDL.SDL_CreateWindow(AppInfo.Name, SDL.SDL_WINDOWPOS_CENTERED, SDL.SDL_WINDOWPOS_CENTERED, 1280, 720, SDL.SDL_WindowFlags.SDL_WINDOW_SHOWN | SDL.SDL_WindowFlags.SDL_WINDOW_RESIZABLE);
         var game = new GameLogic(new WindowState(handle, IntPtr.Zero), new SaveData(Path.Combine(dataFolder, "save.cfg")));
         game.KeyCapture.Listeners += key => Console.WriteLine(SDL.SDL_GetKeyName(key));
 
@@ -40,8 +40,7 @@ public static class Program
                 game.EnqueueScreen(new VignetteScreen(args[1]));
                 break;
             case "terminal":
-                // Ember2CutsceneScreen's default terminal position.
-                var terminalPosition = new Vector2(1390f, 892f);
+                var terminalPosition = Ember2CutsceneScreen.defaultBasePosition;
                 if (args.Length > 2)
                 {
                     game.EnqueueScreen(new Ember2CutsceneScreen(args[1], int.Parse(args[2]), terminalPosition, true, false, EmptyHolder.None));

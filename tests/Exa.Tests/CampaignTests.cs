@@ -8,7 +8,7 @@ public class CampaignTests
     private const float Step = 0.05f;
     private const string First = "-1969055312";
     private const string Terminal = "-1969030217";
-    private static readonly Vector2 TerminalPosition = new Vector2(1390f, 892f);
+    private static readonly Vector2 TerminalPosition = Ember2CutsceneScreen.defaultBasePosition;
 
     private readonly GameLogic game = new GameLogic(new WindowState(IntPtr.Zero, IntPtr.Zero), new SaveData(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".cfg")));
 
