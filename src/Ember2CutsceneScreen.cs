@@ -12,10 +12,10 @@ public sealed class Ember2CutsceneScreen : IScreen
     #region Props
     /// <summary>
     /// Voice clips for the lines spoken in Guided0, indexed by the running count built in
-    /// GetLineIndexOfVoicelineForPart. The field stays None for vignettes not listed in the
+    /// GetVoiceLine. The field stays None for vignettes not listed in the
     /// constructor, and those vignettes play no voice.
     /// </summary>
-    private readonly Maybe<Sound[]> skips = EmptyHolder.None;
+    private readonly Maybe<Sound[]> voiceLines = EmptyHolder.None;
     #endregion
 
     #region Fields
@@ -33,17 +33,17 @@ public sealed class Ember2CutsceneScreen : IScreen
     /// Index of the last chosen option. Later entries also use it to pick which of their lines to
     /// show, clamped to their last line.
     /// </summary>
-    private int textIndex;
+    private int choiceIndex;
     private bool stillDisplayVignetteChoice;
     /// <summary>
     /// Seconds of black screen left. While this is positive, Update does nothing else.
     /// </summary>
     private float crashDelay;
     /// <summary>
-    /// Once a Takeover entry sets this, it is never cleared, so PauseOverrideUpdate runs the rest
+    /// Once a Takeover entry sets this, it is never cleared, so TakeoverUpdate runs the rest
     /// of the conversation.
     /// </summary>
-    private bool pauseOverride;
+    private bool takeover;
     private float pauseDelay;
     private float currentVignetteTime;
     private float currentVignetteChoiceTime;
@@ -63,29 +63,28 @@ public sealed class Ember2CutsceneScreen : IScreen
     private static Time lastTerminalFlickerTime;
     internal static readonly Vector2 defaultBasePosition = new Vector2(1390f, 892f);
     private static readonly float terminalEffectQuickness = 1.5f;
-    private static float timeTilOscilloscopePhase = 0f;
-    private static float timeTilOscilloscopeOffset = 0f;
-    private static int timeTilOscilloscopeEffect = 0;
+    private static float scanlineShift = 0f;
+    private static float standardScanlineShift = 0f;
+    private static int scanlineSwap = 0;
     private static float totalWaveTime = 0f;
     #endregion
 
     #region Methods
     /// <summary>
-    /// If fadeInReverse is true, no fade runs and the dialogue waits 0.5 s instead. If false, the
+    /// If skipFadeIn is true, no fade runs and the dialogue waits 0.5 s instead. If false, the
     /// field starts at 0 and the fade-in plays first. triggerOnClose runs after a normal fade-out
     /// but not after Escape.
     /// </summary>
-    public Ember2CutsceneScreen(string vignette, int conversation, Vector2 basePosition, bool allowSkip, bool fadeInReverse, Maybe<Action> triggerOnClose)
+    public Ember2CutsceneScreen(string vignette, int conversation, Vector2 basePosition, bool allowSkip, bool skipFadeIn, Maybe<Action> triggerOnClose)
     {
         this.vignette = vignette;
         this.conversation = conversation;
         // GetValue assumes the vignette id is present in CampaignLookup.
-        Maybe<CampaignItem> item = CampaignLookup.Find(vignette);
-        vignetteInfo = item.GetValue().Vignette;
+        vignetteInfo = CampaignLookup.Find(vignette).GetValue().Vignette;
         this.basePosition = basePosition;
         this.allowSkip = allowSkip;
         onClose = triggerOnClose;
-        if (fadeInReverse)
+        if (skipFadeIn)
         {
             pauseDelay = 0.5f;
         }
@@ -97,31 +96,31 @@ public sealed class Ember2CutsceneScreen : IScreen
         // Only play sounds for a few specific vignettes
         if (vignette == StringLookup.Get(-1969055429))
         {
-            skips = Assets.Sounds.VoiceLines.Vignette1;
+            voiceLines = Assets.Sounds.VoiceLines.Vignette1;
         }
         else if (vignette == StringLookup.Get(-1969056827))
         {
-            skips = Assets.Sounds.VoiceLines.Vignette2;
+            voiceLines = Assets.Sounds.VoiceLines.Vignette2;
         }
         else if (vignette == StringLookup.Get(-1969059254))
         {
-            skips = Assets.Sounds.VoiceLines.Vignette3;
+            voiceLines = Assets.Sounds.VoiceLines.Vignette3;
         }
         else if (vignette == StringLookup.Get(-1969029934))
         {
-            skips = Assets.Sounds.VoiceLines.Vignette4;
+            voiceLines = Assets.Sounds.VoiceLines.Vignette4;
         }
         else if (vignette == StringLookup.Get(-1969030611))
         {
-            skips = Assets.Sounds.VoiceLines.Vignette5;
+            voiceLines = Assets.Sounds.VoiceLines.Vignette5;
         }
         else if (vignette == StringLookup.Get(-1969030299))
         {
-            skips = Assets.Sounds.VoiceLines.Vignette6;
+            voiceLines = Assets.Sounds.VoiceLines.Vignette6;
         }
         else if (vignette == StringLookup.Get(-1969030217))
         {
-            skips = Assets.Sounds.VoiceLines.Vignette7;
+            voiceLines = Assets.Sounds.VoiceLines.Vignette7;
         }
     }
 
@@ -164,8 +163,8 @@ public sealed class Ember2CutsceneScreen : IScreen
             {
                 // This is passed as hasBeenCompleted, so the button is clickable only once the
                 // save marks this conversation finished. Otherwise it draws disabled.
-                bool hovering = GameLogic.Current.SaveFile.IsVignetteFinished(campaign.VignetteId, 0);
-                if (PerformTerminalOption(LocalizationFactory.Make(StringLookup.Get(-1969089898), string.Empty).GetText(), position + new Vector2(230f, 451f), hovering))
+                bool isFinished = GameLogic.Current.SaveFile.IsVignetteFinished(campaign.VignetteId, 0);
+                if (PerformTerminalOption(LocalizationFactory.Make(StringLookup.Get(-1969089898), string.Empty).GetText(), position + new Vector2(230f, 451f), isFinished))
                 {
                     GameLogic.Current.EnqueueScreen(new Ember2CutsceneScreen(campaign.VignetteId, 0, position, true, false, EmptyHolder.None));
                 }
@@ -177,8 +176,8 @@ public sealed class Ember2CutsceneScreen : IScreen
 
             if (campaign.CanPlaySecondMission())
             {
-                bool hovering = GameLogic.Current.SaveFile.IsVignetteFinished(campaign.VignetteId, 1);
-                if (PerformTerminalOption(LocalizationFactory.Make(StringLookup.Get(-1969089878), string.Empty).GetText(), position + new Vector2(230f, 389f), hovering))
+                bool isFinished = GameLogic.Current.SaveFile.IsVignetteFinished(campaign.VignetteId, 1);
+                if (PerformTerminalOption(LocalizationFactory.Make(StringLookup.Get(-1969089878), string.Empty).GetText(), position + new Vector2(230f, 389f), isFinished))
                 {
                     GameLogic.Current.EnqueueScreen(new Ember2CutsceneScreen(campaign.VignetteId, 1, position, true, false, EmptyHolder.None));
                 }
@@ -194,7 +193,7 @@ public sealed class Ember2CutsceneScreen : IScreen
     /// Randomly rerolls the three scanline jitter values, each with a 90% chance of resetting to 0,
     /// and advances the shared wave phase.
     /// </summary>
-    private static void UpdateAndGetFlickerValue(float deltaTime)
+    private static void UpdateFlicker(float deltaTime)
     {
         // The probability passed grows with the time since the last flicker, so a long quiet spell
         // makes a flicker more likely.
@@ -205,15 +204,15 @@ public sealed class Ember2CutsceneScreen : IScreen
             if (GameConstants.Random.Chance(0.5f))
             {
                 // Effect 1 swaps in the left scanline texture and effect 2 the right one.
-                timeTilOscilloscopeEffect = GameConstants.Random.Chance(0.9f) ? 0 : GameConstants.Random.Range(1, 3);
+                scanlineSwap = GameConstants.Random.Chance(0.9f) ? 0 : GameConstants.Random.Range(1, 3);
             }
             if (GameConstants.Random.Chance(0.5f))
             {
-                timeTilOscilloscopeOffset = GameConstants.Random.Chance(0.9f) ? 0 : GameConstants.Random.Range(-5, 6);
+                standardScanlineShift = GameConstants.Random.Chance(0.9f) ? 0 : GameConstants.Random.Range(-5, 6);
             }
             if (GameConstants.Random.Chance(0.5f))
             {
-                timeTilOscilloscopePhase = GameConstants.Random.Chance(0.9f) ? 0 : GameConstants.Random.Range(-5, 6);
+                scanlineShift = GameConstants.Random.Chance(0.9f) ? 0 : GameConstants.Random.Range(-5, 6);
             }
         }
         totalWaveTime += terminalEffectQuickness * deltaTime;
@@ -231,22 +230,22 @@ public sealed class Ember2CutsceneScreen : IScreen
     /// </summary>
     private static void PerformTerminalTextInternal(float flickerFadeIn, Vector2 position, float deltaTime)
     {
-        UpdateAndGetFlickerValue(deltaTime);
+        UpdateFlicker(deltaTime);
         // Shift of the scanline column, from -627 at 0 to 0 at 1. Example: 0.5 gives -313.5, and
         // the panel width becomes 1332 - 335.4 = 996.6 px.
-        float half = Utility.Remap(flickerFadeIn, 0f, 1f, -627f, 0f);
+        float shift = Utility.Remap(flickerFadeIn, 0f, 1f, -627f, 0f);
 
-        SceneRenderer.DrawTextureInBounds(Assets.Textures.Terminal.Panel, Color.White, Bounds2.WithSize(position, new Vector2(1332f + half * 1.07f, 896f)));
+        SceneRenderer.DrawTextureInBounds(Assets.Textures.Terminal.Panel, Color.White, Bounds2.WithSize(position, new Vector2(1332f + shift * 1.07f, 896f)));
         SceneRenderer.Draw(Assets.Textures.Terminal.Title, position + new Vector2(28f, 20f));
 
-        SceneRenderer.DrawTextureColored(Assets.Textures.Terminal.ScanlineBright, Color.White.WithAlpha(flickerFadeIn), position + new Vector2(664f + half, -16f));
-        SceneRenderer.DrawTextureColored(Assets.Textures.Terminal.ScanlineSlow, Color.White.WithAlpha((1f - flickerFadeIn) * (0.4f + 0.1f * (float)Math.Cos(totalWaveTime))), position + new Vector2(664f + half, -16f));
-        SceneRenderer.DrawTextureColored(Assets.Textures.Terminal.ScanlineToggle, Color.White.WithAlpha(1f - flickerFadeIn), position + new Vector2(664f + half, -16f));
-        SceneRenderer.DrawTextureColored(timeTilOscilloscopeEffect == 1 ? Assets.Textures.Terminal.ScanlineLeft : Assets.Textures.Terminal.ScanlineStandard, Color.White.WithAlpha(1f - flickerFadeIn), position + new Vector2(664f + half + timeTilOscilloscopeOffset, -16f));
-        SceneRenderer.DrawTextureColored(timeTilOscilloscopeEffect == 2 ? Assets.Textures.Terminal.ScanlineRight : Assets.Textures.Terminal.Scanline, Color.White.WithAlpha(1f - flickerFadeIn), position + new Vector2(664f + half + timeTilOscilloscopePhase, -16f));
+        SceneRenderer.DrawTextureColored(Assets.Textures.Terminal.ScanlineBright, Color.White.WithAlpha(flickerFadeIn), position + new Vector2(664f + shift, -16f));
+        SceneRenderer.DrawTextureColored(Assets.Textures.Terminal.ScanlineSlow, Color.White.WithAlpha((1f - flickerFadeIn) * (0.4f + 0.1f * (float)Math.Cos(totalWaveTime))), position + new Vector2(664f + shift, -16f));
+        SceneRenderer.DrawTextureColored(Assets.Textures.Terminal.ScanlineToggle, Color.White.WithAlpha(1f - flickerFadeIn), position + new Vector2(664f + shift, -16f));
+        SceneRenderer.DrawTextureColored(scanlineSwap == 1 ? Assets.Textures.Terminal.ScanlineLeft : Assets.Textures.Terminal.ScanlineStandard, Color.White.WithAlpha(1f - flickerFadeIn), position + new Vector2(664f + shift + standardScanlineShift, -16f));
+        SceneRenderer.DrawTextureColored(scanlineSwap == 2 ? Assets.Textures.Terminal.ScanlineRight : Assets.Textures.Terminal.Scanline, Color.White.WithAlpha(1f - flickerFadeIn), position + new Vector2(664f + shift + scanlineShift, -16f));
 
-        SceneRenderer.DrawTextureColored(Assets.Textures.Terminal.Oscilloscope, Color.White.WithAlpha(1f - flickerFadeIn), position + new Vector2(755f + half, 92f));
-        SceneRenderer.DrawTextureRegion(Assets.Textures.Terminal.Oscilloscope, Color.White.WithAlpha(1f - flickerFadeIn), position + new Vector2(755f + half, 648f), Assets.Textures.Terminal.Oscilloscope.Size, Bounds2.WithSize(0f, 0f, 1f, 1f), BlendMode.Normal, SamplerState.Wrap);
+        SceneRenderer.DrawTextureColored(Assets.Textures.Terminal.Oscilloscope, Color.White.WithAlpha(1f - flickerFadeIn), position + new Vector2(755f + shift, 92f));
+        SceneRenderer.DrawTextureRegion(Assets.Textures.Terminal.Oscilloscope, Color.White.WithAlpha(1f - flickerFadeIn), position + new Vector2(755f + shift, 648f), Assets.Textures.Terminal.Oscilloscope.Size, Bounds2.WithSize(0f, 0f, 1f, 1f), BlendMode.Normal, SamplerState.Wrap);
     }
 
     /// <summary>
@@ -319,9 +318,9 @@ public sealed class Ember2CutsceneScreen : IScreen
             return;
         }
 
-        if (pauseOverride)
+        if (takeover)
         {
-            PauseOverrideUpdate(deltaTime);
+            TakeoverUpdate(deltaTime);
             return;
         }
 
@@ -392,38 +391,37 @@ public sealed class Ember2CutsceneScreen : IScreen
         bool wasHandledThisFrame = false;
         // Conversation 0 reads Guided0; any other value reads Guided1.
         List<DialogueEntry> guidedPartToShow = (conversation == 0 ? vignetteInfo.Guided0 : vignetteInfo.Guided1);
-        VignetteCharacter actorForCurrentTempPart = guidedPartToShow[conversationIndex].Character;
+        VignetteCharacter character = guidedPartToShow[conversationIndex].Character;
 
-        Func<List<LocString>, LocString> getCurrentPart = (parts) => parts[Math.Min(textIndex, parts.Count - 1)];
-        // Draws an entry's lines as stacked options. If wasThisAVignette is true, they are live
+        Func<List<LocString>, LocString> getCurrentPart = (parts) => parts[Math.Min(choiceIndex, parts.Count - 1)];
+        // Draws an entry's lines as stacked options. If isLiveChoice is true, they are live
         // choices for the mouse and number keys. If false, the list is redrawn after a pick, and
         // the unpicked options fade out over 0.1 s.
-        Action<List<LocString>, bool> displayOtherText = (parts, wasThisAVignette) =>
+        Action<List<LocString>, bool> drawChoices = (parts, isLiveChoice) =>
         {
             currentVignetteChoiceTime = Utility.Clamp01(currentVignetteChoiceTime - deltaTime * 10f);
             Vector2 listLabelPosition = basePosition + new Vector2(621f, 449f);
             for (int i = 0; i < parts.Count; i++)
             {
-                string noEscapems = Vignette.AttemptToRemoveVignetteEscapeCharacters(parts[i]);
-                float measuredTextHeightOnly = SceneRenderer.MeasureText(noEscapems, Vector2.Zero, Assets.Fonts.TerminalChoice, TextAlignment.Center, 1f, 0.6f, 560f, float.MaxValue).Height;
+                string choiceText = Vignette.AttemptToRemoveVignetteEscapeCharacters(parts[i]);
+                float measuredTextHeightOnly = SceneRenderer.MeasureText(choiceText, Vector2.Zero, Assets.Fonts.TerminalChoice, TextAlignment.Center, 1f, 0.6f, 560f, float.MaxValue).Height;
                 // Each box is the text height plus 36 px tall, starting at offset y 449. The next
                 // box sits 10 px beyond the previous one.
                 float extendedHeight = measuredTextHeightOnly + 36f;
                 Bounds2 bounds = Bounds2.WithSize(listLabelPosition.X, listLabelPosition.Y - extendedHeight, 772f, extendedHeight);
 
-                float hoverPercentageOrChoiceSelection = (wasThisAVignette || i == textIndex) ? 1f : currentVignetteChoiceTime;
-                Color tempBgOverlayBlackWithUpdatableOpacity = Color.FromHex(0xFFAE00);
-                SceneRenderer.DrawQuad(tempBgOverlayBlackWithUpdatableOpacity.WithAlpha(hoverPercentageOrChoiceSelection), bounds);
+                float alpha = (isLiveChoice || i == choiceIndex) ? 1f : currentVignetteChoiceTime;
+                SceneRenderer.DrawQuad(Color.FromHex(0xFFAE00).WithAlpha(alpha), bounds);
 
-                bool hoveringMouse = wasThisAVignette && bounds.Contains(Input.MousePosition());
+                bool hoveringMouse = isLiveChoice && bounds.Contains(Input.MousePosition());
                 if (hoveringMouse)
                 {
                     SceneRenderer.DrawTextureInBounds(Assets.Textures.Terminal.ChoiceHoverOutline, Color.White, bounds);
                 }
 
-                SceneRenderer.DrawText(noEscapems, bounds.Center + new Vector2(7f, measuredTextHeightOnly / 2f - 32f), Assets.Fonts.TerminalChoice, Color.Black.WithAlpha(hoverPercentageOrChoiceSelection), TextAlignment.Center, 1f, 0.6f, 560f, float.MaxValue, 0, default(Color), int.MaxValue, null, 0f, default(Color), false, true);
+                SceneRenderer.DrawText(choiceText, bounds.Center + new Vector2(7f, measuredTextHeightOnly / 2f - 32f), Assets.Fonts.TerminalChoice, Color.Black.WithAlpha(alpha), TextAlignment.Center, 1f, 0.6f, 560f, float.MaxValue, 0, default(Color), int.MaxValue, null, 0f, default(Color), false, true);
 
-                if (!wasThisAVignette && i == textIndex)
+                if (!isLiveChoice && i == choiceIndex)
                 {
                     float markerY = bounds.Center.Y - basePosition.Y - 3f;
                     SceneRenderer.DrawTextureColored(Assets.Textures.Terminal.ChoiceMarker, Color.Black, basePosition + new Vector2(688f, markerY));
@@ -431,13 +429,13 @@ public sealed class Ember2CutsceneScreen : IScreen
                 }
 
                 // SDL digit keycodes are their ASCII codes, so option i answers to key i + 1.
-                if ((hoveringMouse && Input.IsButtonPressed(InputButton.Left)) || (wasThisAVignette && Input.IsKeyPressed((SDL.SDL_Keycode)((int)SDL.SDL_Keycode.SDLK_1 + i))))
+                if ((hoveringMouse && Input.IsButtonPressed(InputButton.Left)) || (isLiveChoice && Input.IsKeyPressed((SDL.SDL_Keycode)((int)SDL.SDL_Keycode.SDLK_1 + i))))
                 {
                     // Recorded against the entry that offered the choice, before conversationIndex
                     // advances.
                     GameLogic.Current.Stats.RecordVignetteChoice(vignette, conversation, conversationIndex, i);
 
-                    textIndex = i;
+                    choiceIndex = i;
                     stillDisplayVignetteChoice = true;
                     canContinueAfterThisFrame = true;
                     currentVignetteChoiceTime = 1f;
@@ -448,7 +446,7 @@ public sealed class Ember2CutsceneScreen : IScreen
                 listLabelPosition.Y -= bounds.Height + 10f;
             }
 
-            if (wasThisAVignette)
+            if (isLiveChoice)
             {
                 SceneRenderer.DrawTextureColored(Assets.Textures.Terminal.ChoiceMarker, Color.FromHex(0xFFAE00), basePosition + new Vector2(688f, 459f));
                 SceneRenderer.DrawTextureColored(Assets.Textures.Terminal.ChoiceMarker, Color.FromHex(0xFFAE00), basePosition + new Vector2(1330f, 459f));
@@ -461,7 +459,7 @@ public sealed class Ember2CutsceneScreen : IScreen
         string fullText = string.Empty;
         int displayedTextIndex = 0;
         // Any of these inputs counts as one advance press this frame.
-        bool playerHasJustPlayedMissionChoiceFromVignette = Input.IsButtonPressed(InputButton.Left) || Input.IsKeyPressed(SDL.SDL_Keycode.SDLK_SPACE) || Input.IsKeyPressed(SDL.SDL_Keycode.SDLK_TAB) || Input.IsConfirmPressed();
+        bool advancePressed = Input.IsButtonPressed(InputButton.Left) || Input.IsKeyPressed(SDL.SDL_Keycode.SDLK_SPACE) || Input.IsKeyPressed(SDL.SDL_Keycode.SDLK_TAB) || Input.IsConfirmPressed();
         if (stillDisplayVignetteChoice)
         {
             // conversationIndex has already moved past the choice, so - 1 is the choice list and -
@@ -469,19 +467,19 @@ public sealed class Ember2CutsceneScreen : IScreen
             // advance.
             fullText = Vignette.AttemptToRemoveVignetteEscapeCharacters(getCurrentPart(guidedPartToShow[conversationIndex - 2].Lines)).Trim();
             displayedTextIndex = fullText.Length;
-            displayOtherText(guidedPartToShow[conversationIndex - 1].Lines, false);
+            drawChoices(guidedPartToShow[conversationIndex - 1].Lines, false);
             Vector2 position = basePosition + new Vector2(1007f, 44f + (float)Math.Abs(Math.Cos(accumulatedDeltaTime / terminalEffectQuickness * 2f * (float)Math.PI)) * 10f);
             SceneRenderer.DrawTextureColored(Assets.Textures.Common.CaretBlack, Color.Black, position);
-            if (playerHasJustPlayedMissionChoiceFromVignette)
+            if (advancePressed)
             {
                 stillDisplayVignetteChoice = false;
                 wasHandledThisFrame = true;
                 currentVignetteTime = 0f;
             }
         }
-        else if (actorForCurrentTempPart == VignetteCharacter.Ember2)
+        else if (character == VignetteCharacter.Ember2)
         {
-            Maybe<Sound> maybeVoiceLineSoundForNow = GetLineIndexOfVoicelineForPart();
+            Maybe<Sound> maybeVoiceLineSoundForNow = GetVoiceLine();
             if (maybeVoiceLineSoundForNow.HasValue() && !hasPlayedRelevantSoundForThisLineYet)
             {
                 vignetteVoicelineSound = SoundPlayer.Play(maybeVoiceLineSoundForNow.GetValue(), 1f);
@@ -500,7 +498,7 @@ public sealed class Ember2CutsceneScreen : IScreen
                 SceneRenderer.DrawTextureColored(Assets.Textures.Common.CaretBlack, Color.Black, position);
             }
 
-            if (playerHasJustPlayedMissionChoiceFromVignette)
+            if (advancePressed)
             {
                 // A press during the reveal only skips to the end. Setting the time exactly to the
                 // threshold means a later press, not this one, advances.
@@ -521,7 +519,7 @@ public sealed class Ember2CutsceneScreen : IScreen
             // The prompt above the choices is the previous entry, shown in full.
             fullText = Vignette.AttemptToRemoveVignetteEscapeCharacters(getCurrentPart(guidedPartToShow[conversationIndex - 1].Lines)).Trim();
             displayedTextIndex = fullText.Length;
-            displayOtherText(guidedPartToShow[conversationIndex].Lines, true);
+            drawChoices(guidedPartToShow[conversationIndex].Lines, true);
         }
 
         Vector2 textPosition = basePosition + new Vector2(750f, 598f);
@@ -569,7 +567,7 @@ public sealed class Ember2CutsceneScreen : IScreen
                         GameLogic.Current.Music.FadeOut(0.1f);
                         break;
                     case CutsceneAction.Takeover:
-                        pauseOverride = true;
+                        takeover = true;
                         pauseDelay = 0.3f;
                         break;
                     default:
@@ -609,20 +607,19 @@ public sealed class Ember2CutsceneScreen : IScreen
     /// Red takeover mode. The effects are drawn before the pause check so they keep animating
     /// during pauseDelay. Only the first line of each entry is used, so no choices are offered.
     /// </summary>
-    private void PauseOverrideUpdate(float deltaTime)
+    private void TakeoverUpdate(float deltaTime)
     {
         SceneRenderer.DrawQuad(Color.White, Input.ScreenBounds());
         SceneRenderer.DrawTextureInBounds(Assets.Textures.Terminal.CrashBackground, Color.White, Bounds2.WithSize(0f, 0f, 1485f, Input.ScreenHeight));
 
-        UpdateAndGetFlickerValue(deltaTime);
+        UpdateFlicker(deltaTime);
 
         Vector2 tempBasePosition = new Vector2(-562f, 238f);
 
-        Texture tempText = Assets.Textures.Terminal.RedScanlineSlow;
-        SceneRenderer.DrawTextureColored(tempText, Color.White.WithAlpha(0.4f + 0.1f * (float)Math.Cos(totalWaveTime)), tempBasePosition + new Vector2(664f, -16f));
+        SceneRenderer.DrawTextureColored(Assets.Textures.Terminal.RedScanlineSlow, Color.White.WithAlpha(0.4f + 0.1f * (float)Math.Cos(totalWaveTime)), tempBasePosition + new Vector2(664f, -16f));
         SceneRenderer.DrawTextureColored(Assets.Textures.Terminal.RedScanlineToggle, Color.White, tempBasePosition + new Vector2(664f, -16f));
-        SceneRenderer.DrawTextureColored(Assets.Textures.Terminal.RedScanlineStandard, Color.White, tempBasePosition + new Vector2(664f + timeTilOscilloscopeOffset, -16f));
-        SceneRenderer.DrawTextureColored(Assets.Textures.Terminal.RedScanline, Color.White, tempBasePosition + new Vector2(664f + timeTilOscilloscopePhase, -16f));
+        SceneRenderer.DrawTextureColored(Assets.Textures.Terminal.RedScanlineStandard, Color.White, tempBasePosition + new Vector2(664f + standardScanlineShift, -16f));
+        SceneRenderer.DrawTextureColored(Assets.Textures.Terminal.RedScanline, Color.White, tempBasePosition + new Vector2(664f + scanlineShift, -16f));
         SceneRenderer.DrawTextureColored(Assets.Textures.Terminal.RedOscilloscope, Color.White, tempBasePosition + new Vector2(863f, 223f));
         SceneRenderer.DrawTextureRegion(Assets.Textures.Terminal.RedOscilloscope, Color.White, tempBasePosition + new Vector2(863f, 1457f), Assets.Textures.Terminal.RedOscilloscope.Size, Bounds2.WithSize(0f, 0f, 1f, 1f), BlendMode.Normal, SamplerState.Wrap);
 
@@ -632,7 +629,7 @@ public sealed class Ember2CutsceneScreen : IScreen
             return;
         }
 
-        Maybe<Sound> maybeVoiceLineSoundForNow = GetLineIndexOfVoicelineForPart();
+        Maybe<Sound> maybeVoiceLineSoundForNow = GetVoiceLine();
         if (maybeVoiceLineSoundForNow.HasValue() && !hasPlayedRelevantSoundForThisLineYet)
         {
             vignetteVoicelineSound = SoundPlayer.Play(maybeVoiceLineSoundForNow.GetValue(), 1f);
@@ -657,8 +654,8 @@ public sealed class Ember2CutsceneScreen : IScreen
         textPosition.Y = textPosition.Y + verticalCorrection;
         SceneRenderer.DrawText(fullTextForCurrentPart, textPosition, Assets.Fonts.TerminalDialogueRed, Color.Black, TextAlignment.Left, 1.25f, 0.6f, 1500f, float.MaxValue, 0, default(Color), displayedTextIndex, null, 0f, default(Color), false, true);
 
-        bool wasHandledThisFrame = Input.IsButtonPressed(InputButton.Left) || Input.IsKeyPressed(SDL.SDL_Keycode.SDLK_SPACE) || Input.IsKeyPressed(SDL.SDL_Keycode.SDLK_TAB) || Input.IsConfirmPressed();
-        if (wasHandledThisFrame)
+        bool advancePressed = Input.IsButtonPressed(InputButton.Left) || Input.IsKeyPressed(SDL.SDL_Keycode.SDLK_SPACE) || Input.IsKeyPressed(SDL.SDL_Keycode.SDLK_TAB) || Input.IsConfirmPressed();
+        if (advancePressed)
         {
             if (currentVignetteTime > ((fullTextForCurrentPart.Length * TextTiming.SecondsPerCharacter) + 0.25f))
             {
@@ -699,9 +696,9 @@ public sealed class Ember2CutsceneScreen : IScreen
     /// clip 2. Returns None for player entries, in conversation 1, or when no clip set exists. The
     /// array must hold a clip for every counted line up to the current one.
     /// </summary>
-    private Maybe<Sound> GetLineIndexOfVoicelineForPart()
+    private Maybe<Sound> GetVoiceLine()
     {
-        if (!skips.HasValue() || conversation != 0)
+        if (!voiceLines.HasValue() || conversation != 0)
         {
             return EmptyHolder.None;
         }
@@ -713,9 +710,9 @@ public sealed class Ember2CutsceneScreen : IScreen
             {
                 for (int j = 0; j < vignetteInfo.Guided0[i].Lines.Count; j++)
                 {
-                    if (i == conversationIndex && j == Math.Min(textIndex, vignetteInfo.Guided0[i].Lines.Count - 1))
+                    if (i == conversationIndex && j == Math.Min(choiceIndex, vignetteInfo.Guided0[i].Lines.Count - 1))
                     {
-                        return skips.GetValue()[voiceIndex];
+                        return voiceLines.GetValue()[voiceIndex];
                     }
 
                     voiceIndex++;
