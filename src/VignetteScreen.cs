@@ -13,79 +13,77 @@ public sealed class VignetteScreen : IScreen
     private readonly Texture portrait;
     private readonly Sound[] sounds;
     private int pageIndex;
-    private float vignetteStepAge;
-    private float vignetteStepMaxAge;
+    private float glitchTimer;
+    private float glitchDuration;
     private bool faded;
     private float fade;
     private float fadeDelay;
     private float age;
     private bool soundPlayed;
-    private float typewriterSubTimer;
-    private Maybe<SoundHandle> typewriterSub = EmptyHolder.None;
+    private float arrowBobTimer;
+    private Maybe<SoundHandle> voiceHandle = EmptyHolder.None;
 
-    static readonly float vignetteAutoAdvanceTime = 0.25f;
-    static readonly float typewriterTimeout = 1.5f;
+    static readonly float inputLockout = 0.25f;
+    static readonly float arrowBobPeriod = 1.5f;
 
     public VignetteScreen(string campaignName)
     {
         this.campaignName = campaignName;
 
-        Maybe<CampaignItem> item = CampaignLookup.Find(campaignName);
-        this.vignette = item.GetValue().Vignette;
-        string s = this.campaignName;
+        this.vignette = CampaignLookup.Find(campaignName).GetValue().Vignette;
         // Each known campaign name selects a portrait and a voice set. A name that matches none
         // leaves both null.
-        if (s == StringLookup.Get(-1969055312))
+        if (campaignName == StringLookup.Get(-1969055312))
         {
             this.portrait = Assets.Textures.Vignette.Portrait1;
             this.sounds = Assets.Sounds.VignetteVoices.Voices01;
         }
-        else if (s == StringLookup.Get(-1969058707))
+        else if (campaignName == StringLookup.Get(-1969058707))
         {
             this.portrait = Assets.Textures.Vignette.Portrait1;
             this.sounds = Assets.Sounds.VignetteVoices.Voices02;
         }
-        else if (s == StringLookup.Get(-1969029571))
+        else if (campaignName == StringLookup.Get(-1969029571))
         {
             this.portrait = Assets.Textures.Vignette.Portrait2;
             this.sounds = Assets.Sounds.VignetteVoices.Voices03;
         }
-        else if (s == StringLookup.Get(-1969055415))
+        else if (campaignName == StringLookup.Get(-1969055415))
         {
             this.portrait = Assets.Textures.Vignette.Portrait6;
             this.sounds = Assets.Sounds.VignetteVoices.Voices07;
         }
-        else if (s == StringLookup.Get(-1969056749))
+        else if (campaignName == StringLookup.Get(-1969056749))
         {
             this.portrait = Assets.Textures.Vignette.Portrait7;
             this.sounds = Assets.Sounds.VignetteVoices.Voices08;
         }
-        else if (s == StringLookup.Get(-1969057291))
+        else if (campaignName == StringLookup.Get(-1969057291))
         {
             this.portrait = Assets.Textures.Vignette.Portrait6;
             this.sounds = Assets.Sounds.VignetteVoices.Voices09;
         }
-        else if (s == StringLookup.Get(-1969060104))
+        else if (campaignName == StringLookup.Get(-1969060104))
         {
             this.portrait = Assets.Textures.Vignette.Portrait6;
             this.sounds = Assets.Sounds.VignetteVoices.Voices10;
         }
-        else if (s == StringLookup.Get(-1969061193))
+        else if (campaignName == StringLookup.Get(-1969061193))
         {
             this.portrait = Assets.Textures.Vignette.Portrait6;
             this.sounds = Assets.Sounds.VignetteVoices.Voices11;
         }
-        else if (s == StringLookup.Get(-1969057080))
+        else if (campaignName == StringLookup.Get(-1969057080))
         {
             this.portrait = Assets.Textures.Vignette.Portrait3;
             this.sounds = Assets.Sounds.VignetteVoices.Voices04;
         }
-        else if (s == StringLookup.Get(-1969059515))
+        else if (campaignName == StringLookup.Get(-1969059515))
         {
             this.portrait = Assets.Textures.Vignette.Portrait4;
             this.sounds = Assets.Sounds.VignetteVoices.Voices05;
         }
-        else if (s == StringLookup.Get(-1969061524))
+        else if (campaignName == StringLookup.Get(-1969061524))
         {
             this.portrait = Assets.Textures.Vignette.Portrait5;
             this.sounds = Assets.Sounds.VignetteVoices.Voices06;
@@ -99,10 +97,7 @@ public sealed class VignetteScreen : IScreen
             GameLogic.Current.guidanceSystem.ReportCampaignGuidanceSeen(this.campaignName);
         }
 
-        Maybe<CampaignItem> item2 = CampaignLookup.Find(this.campaignName);
-        CampaignItem item = item2.GetValue();
-        Item song = item.Music;
-        GameLogic.Current.Music.Play(song);
+        GameLogic.Current.Music.Play(CampaignLookup.Find(this.campaignName).GetValue().Music);
 
         // When the first segment is FadeIn, the overlay starts at full alpha, a click plays, and
         // text waits 0.85 s. Otherwise the overlay starts at alpha 0 and text can begin at once.
@@ -150,20 +145,20 @@ public sealed class VignetteScreen : IScreen
     {
         // When the glitch timer runs out, a new interval of 0.1–5 s is drawn. The glitch shows
         // only during the last 0.03–0.15 s of that interval, capped at half of it.
-        if (this.vignetteStepAge <= 0.0f)
+        if (this.glitchTimer <= 0.0f)
         {
-            this.vignetteStepAge = GameConstants.Random.Range(0.1f, 5.0f);
-            this.vignetteStepMaxAge = Math.Min(GameConstants.Random.Range(0.03f, 0.15f), this.vignetteStepAge / 2.0f);
+            this.glitchTimer = GameConstants.Random.Range(0.1f, 5.0f);
+            this.glitchDuration = Math.Min(GameConstants.Random.Range(0.03f, 0.15f), this.glitchTimer / 2.0f);
         }
 
-        this.vignetteStepAge -= dt;
+        this.glitchTimer -= dt;
 
         // Centres the backdrop vertically when the window height differs from the design height.
         Vector2 bgBackdropPos = new Vector2(0.0f, (Input.GetWindowSize().Y - Input.ScreenHeight) / 2.0f).RoundedToEven();
 
         SceneRenderer.Draw(Assets.Textures.Vignette.Background, bgBackdropPos);
 
-        if (this.vignetteStepAge < this.vignetteStepMaxAge)
+        if (this.glitchTimer < this.glitchDuration)
         {
             SceneRenderer.Draw(Assets.Textures.Vignette.Glitch, bgBackdropPos + Assets.Textures.Vignette.Glitch.Offset);
         }
@@ -178,8 +173,7 @@ public sealed class VignetteScreen : IScreen
             this.fade = Utility.Clamp01(this.fade + dt * 2.0f * Math.Sign(targetfade - this.fade));
         }
 
-        Color fadeColor = Color.White;
-        SceneRenderer.DrawTextureColored(Assets.Textures.Vignette.FadeOverlay, fadeColor.WithAlpha(this.fade), bgBackdropPos);
+        SceneRenderer.DrawTextureColored(Assets.Textures.Vignette.FadeOverlay, Color.White.WithAlpha(this.fade), bgBackdropPos);
 
         // While a delay runs, only the backdrop, portrait and overlay are drawn. Text, input and
         // advancing all wait.
@@ -197,34 +191,33 @@ public sealed class VignetteScreen : IScreen
             Maybe<Sound> sound = this.GetCurrentVignetteSound();
             if (sound.HasValue() && !this.soundPlayed)
             {
-                this.typewriterSub = SoundPlayer.Play(sound.GetValue(), 1.0f);
+                this.voiceHandle = SoundPlayer.Play(sound.GetValue(), 1.0f);
                 this.soundPlayed = true;
             }
 
             this.age += dt;
 
-            var vs = this.vignette.segments[this.pageIndex];
-            VignetteCharacter character = vs.Character;
-            string text = vs.Lines[0].ToString().Trim();
+            var segment = this.vignette.segments[this.pageIndex];
+            VignetteCharacter character = segment.Character;
+            string text = segment.Lines[0].ToString().Trim();
             // totalTime is the trimmed length times SecondsPerCharacter. The visible count is age
             // divided by that rate, capped at the length.
-            float totalTime = (float)text.Length * TextTiming.SecondsPerCharacter;
-            int text2 = Math.Min(text.Length, (int)(this.age / TextTiming.SecondsPerCharacter));
+            float totalTime = text.Length * TextTiming.SecondsPerCharacter;
+            int visibleLength = Math.Min(text.Length, (int)(this.age / TextTiming.SecondsPerCharacter));
             if (character == VignetteCharacter.Empty)
             {
                 // Lines without a character get their case adjusted before drawing.
                 text = Utility.FixCase(text);
             }
 
-            string text3 = text;
             Vector2 pos = portraitPos + new Vector2(668.0f, 127.0f);
-            SceneRenderer.DrawTypedText(text3, pos, Assets.Fonts.Dialogue, Color.White, TextAlignment.Left, 1.0f, 0.6f, 1550.0f, float.MaxValue, 0, default(Color), text2);
+            SceneRenderer.DrawTypedText(text, pos, Assets.Fonts.Dialogue, Color.White, TextAlignment.Left, 1.0f, 0.6f, 1550.0f, float.MaxValue, 0, default(Color), visibleLength);
 
             // Moss gets no nameplate. Isadora's plate is 350 wide and every other plate is 300.
             if (character != VignetteCharacter.Moss)
             {
-                float dynamicWidth = character == VignetteCharacter.Isadora ? 350.0f : 300.0f;
-                Bounds2 nameplateRect = Bounds2.WithSize(portraitPos + new Vector2(415.0f, 214.0f + 1.0f), new Vector2(dynamicWidth, Assets.Textures.Vignette.NameTag.Height()));
+                float nameplateWidth = character == VignetteCharacter.Isadora ? 350.0f : 300.0f;
+                Bounds2 nameplateRect = Bounds2.WithSize(portraitPos + new Vector2(415.0f, 214.0f + 1.0f), new Vector2(nameplateWidth, Assets.Textures.Vignette.NameTag.Height()));
                 SceneRenderer.DrawTextureInBounds(Assets.Textures.Vignette.NameTagEmpty, Color.White.WithAlpha(0.8f), nameplateRect);
                 SceneRenderer.DrawTextureInBounds(Assets.Textures.Vignette.NameTag, Color.White, nameplateRect);
 
@@ -237,20 +230,20 @@ public sealed class VignetteScreen : IScreen
             // the offset swing 0–10 px twice in each wrap.
             if (this.age >= totalTime)
             {
-                this.typewriterSubTimer += dt;
-                while (this.typewriterSubTimer >= typewriterTimeout)
+                this.arrowBobTimer += dt;
+                while (this.arrowBobTimer >= arrowBobPeriod)
                 {
-                    this.typewriterSubTimer -= typewriterTimeout;
+                    this.arrowBobTimer -= arrowBobPeriod;
                 }
 
-                Vector2 indicatorPos = portraitPos + new Vector2(2321.0f, 34.0f + ((float)Math.Abs(Math.Cos(this.typewriterSubTimer / typewriterTimeout * 6.2831855f)) * 10.0f));
+                Vector2 indicatorPos = portraitPos + new Vector2(2321.0f, 34.0f + ((float)Math.Abs(Math.Cos(this.arrowBobTimer / arrowBobPeriod * 2f * (float)Math.PI)) * 10.0f));
                 SceneRenderer.Draw(Assets.Textures.Vignette.ArrowIndicator, indicatorPos);
             }
 
             // Escape stops the voice clip and leaves at once, without reporting campaign progress.
             if (Input.IsKeyPressed(SDL.SDL_Keycode.SDLK_ESCAPE))
             {
-                this.RecalculateStoryState();
+                this.StopVoice();
                 GameLogic.Current.ChangeScreen(Transitions.Out, Transitions.In);
                 return;
             }
@@ -262,13 +255,13 @@ public sealed class VignetteScreen : IScreen
                 if (this.age < totalTime)
                 {
                     // finish the current page on first input
-                    this.age = totalTime + vignetteAutoAdvanceTime;
+                    this.age = totalTime + inputLockout;
                 }
-                else if (this.age > totalTime + vignetteAutoAdvanceTime)
+                else if (this.age > totalTime + inputLockout)
                 {
                     // Input within 0.25 s after typing ends is ignored, so a single press cannot
                     // both finish a page and skip it.
-                    this.RecalculateStoryState();
+                    this.StopVoice();
                     // On the last page progress is reported. The first two campaigns also open a
                     // window, passing 0 or 1 respectively.
                     if (this.pageIndex == this.vignette.segments.Count - 1)
@@ -321,12 +314,12 @@ public sealed class VignetteScreen : IScreen
     /// Stops the current voice clip, if any, so it does not keep playing after the page or screen
     /// changes.
     /// </summary>
-    void RecalculateStoryState()
+    void StopVoice()
     {
-        if (this.typewriterSub.HasValue())
+        if (this.voiceHandle.HasValue())
         {
-            ResourceManager.StopSound(this.typewriterSub.GetValue());
-            this.typewriterSub = EmptyHolder.None;
+            ResourceManager.StopSound(this.voiceHandle.GetValue());
+            this.voiceHandle = EmptyHolder.None;
         }
     }
 }
