@@ -116,15 +116,15 @@ public sealed class ContextMenuScreen : IScreen
     {
         var bounds = Bounds2.WithSize(buttonPosition, Assets.Textures.Pause.Button.Size);
 
-        var tap = bounds.Contains(Input.MousePosition());
+        var hovering = bounds.Contains(Input.MousePosition());
 
-        SceneRenderer.Draw(tap ? Assets.Textures.Pause.ButtonHover : Assets.Textures.Pause.Button, buttonPosition);
+        SceneRenderer.Draw(hovering ? Assets.Textures.Pause.ButtonHover : Assets.Textures.Pause.Button, buttonPosition);
 
         SceneRenderer.DrawText(
             buttonName, 
             bounds.Center + new Vector2(0f, -13f), 
             Assets.Fonts.Default,
-            tap ? Color.FromHex(0x8F91A5) : Color.FromHex(0x6D717E),
+            hovering ? Color.FromHex(0x8F91A5) : Color.FromHex(0x6D717E),
             TextAlignment.Center,
             1f,
             0.6f,
@@ -141,7 +141,7 @@ public sealed class ContextMenuScreen : IScreen
 
         // A press counts only when the left button goes down in this frame while the pointer is
         // over the button.
-        return tap && Input.IsButtonPressed(InputButton.Left);
+        return hovering && Input.IsButtonPressed(InputButton.Left);
     }
 
 }
