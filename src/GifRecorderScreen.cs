@@ -32,12 +32,12 @@ public sealed class GifRecorderScreen : IScreen
 	/// <summary>
 	/// The canvas holding the scaled-down simulation.
 	/// </summary>
-	private Canvas _userInterfaceTarget;
+	private Canvas _downscaledTarget;
 
 	/// <summary>
 	/// The canvas holding the full gif frame.
 	/// </summary>
-	private Canvas _backgroundTarget;
+	private Canvas _gifFrameTarget;
 
 	/// <summary>
 	/// The gif file being written.
@@ -86,7 +86,7 @@ public sealed class GifRecorderScreen : IScreen
 	/// <summary>
 	/// The elapsed time at the last simulation step.
 	/// </summary>
-	private float _lastFrameTime;
+	private float _lastStepTime;
 
 	/// <summary>
 	/// The elapsed time.
@@ -131,7 +131,7 @@ public sealed class GifRecorderScreen : IScreen
 	/// <summary>
 	/// The cached sim target canvas.
 	/// </summary>
-	private Canvas _simulationTarget = new Canvas();
+	private Canvas _tintTarget = new Canvas();
 
 	/// <summary>
 	/// Constructs a new GifRecorderScreen.
@@ -141,14 +141,14 @@ public sealed class GifRecorderScreen : IScreen
 		SolutionData = solution;
 		_simulationOrder = order;
 		_bounds = Bounds2.WithSize(1112f, 758f, 2594f, 1474f);
-		_simulationTarget.Size = _bounds.Size.FlooredToInt();
+		_tintTarget.Size = _bounds.Size.FlooredToInt();
 
 		// The frame target is half the recorded area: 2594×1474 becomes 1297×737. The projection
 		// in Draw still spans the full bounds, so two world units map to one pixel.
 		_frameTarget = new Canvas(_bounds.Size.FlooredToInt() / 2);
 		// The simulation is downscaled into this 758×431 area through the Downscale shader.
-		_userInterfaceTarget = new Canvas(new Index2(758, 431));
-		_backgroundTarget = new Canvas(Assets.Textures.Interface.GifBackground.PixelSize);
+		_downscaledTarget = new Canvas(new Index2(758, 431));
+		_gifFrameTarget = new Canvas(Assets.Textures.Interface.GifBackground.PixelSize);
 
 		// Create a new gif movie file.
 		string puzzleName = Puzzles.Get(solution.GetPuzzleId()).Name.ToString();
@@ -182,20 +182,20 @@ public sealed class GifRecorderScreen : IScreen
 
 		// Create a new simulation.
 		var results = new Dictionary<Team, IEnumerable<SolutionExa>>();
-		// This first simulation exists only so that PreparePerFrame can read the red process
-		// capacity and CurrentTeam can read the puzzle type. PreparePerFrame then replaces it with
-		// the recorded simulation.
+		// This first simulation exists only so that CreateRecordedSimulation can read the red
+		// process capacity and CurrentTeam can read the puzzle type. CreateRecordedSimulation then
+		// replaces it with the recorded simulation.
 		_sim = Sim.Create(Puzzles.Get(solution.GetPuzzleId()), 0, Team.Red, results);
 		// Ids are given in list order from FirstExaId, before the simulation that uses them is
 		// built.
-		int num = Solution.Numbering.FirstExaId;
+		int exaId = Solution.Numbering.FirstExaId;
 		foreach (SolutionExa exa in solution.Exas)
 		{
-			exa.AssignId(num);
-			num++;
+			exa.AssignId(exaId);
+			exaId++;
 		}
 
-		PreparePerFrame();
+		CreateRecordedSimulation();
 	}
 
 	/// <inheritdoc />
@@ -239,18 +239,18 @@ public sealed class GifRecorderScreen : IScreen
 			DrawSimulation(delta);
 		}
 
-		transform = Matrix4.CreateProjection(_userInterfaceTarget.Size.ToVector2(), Renderer.IsFlipped());
-		using (RenderStack.Push(_userInterfaceTarget.GetTarget(), transform, Matrix4.Identity()))
+		transform = Matrix4.CreateProjection(_downscaledTarget.Size.ToVector2(), Renderer.IsFlipped());
+		using (RenderStack.Push(_downscaledTarget.GetTarget(), transform, Matrix4.Identity()))
 		{
 			// Draw the scaled-down simulation.
 			RenderStack.Clear(Color.Transparent);
 			SceneRenderer.State().Shader = Assets.Shaders.Downscale;
-			SceneRenderer.DrawScaled(_frameTarget.GetTarget().Texture, Color.White, Vector2.Zero, _userInterfaceTarget.Size.ToVector2());
+			SceneRenderer.DrawScaled(_frameTarget.GetTarget().Texture, Color.White, Vector2.Zero, _downscaledTarget.Size.ToVector2());
 			SceneRenderer.State().Shader = SceneRenderer.State().DefaultShader;
 		}
 
-		transform = Matrix4.CreateProjection(_backgroundTarget.Size.ToVector2(), !Renderer.IsFlipped());
-		using (RenderStack.Push(_backgroundTarget.GetTarget(), transform, Matrix4.Identity()))
+		transform = Matrix4.CreateProjection(_gifFrameTarget.Size.ToVector2(), !Renderer.IsFlipped());
+		using (RenderStack.Push(_gifFrameTarget.GetTarget(), transform, Matrix4.Identity()))
 		{
 			RenderStack.Clear(Color.Transparent);
 
@@ -258,7 +258,7 @@ public sealed class GifRecorderScreen : IScreen
 			SceneRenderer.Draw(Assets.Textures.Interface.GifBackground, Vector2.Zero);
 
 			// Draw the screenshot.
-			SceneRenderer.DrawTextureColored(_userInterfaceTarget.GetTarget().Texture, Color.White, new Vector2(22f, 107f));
+			SceneRenderer.DrawTextureColored(_downscaledTarget.GetTarget().Texture, Color.White, new Vector2(22f, 107f));
 			DrawLabel(TextFormatter.Normalize(Utility.PrintWrap("«" + string.Format("{0}~{1}", puzzle.Name, puzzle.Description))), new Vector2(400f, 82f), Assets.Fonts.BitFont, Color.FromHex(0x6F6C7A), TextAlignment.Center, 700f);
 
 			// Draw the reference amounts.
@@ -291,7 +291,7 @@ public sealed class GifRecorderScreen : IScreen
 				_gifMovie.SetDelay((int)(1000f / TicksPerSecondPlayback));
 			}
 
-			PixelImage content = Renderer.ReadPixels(_backgroundTarget.GetTarget().Texture);
+			PixelImage content = Renderer.ReadPixels(_gifFrameTarget.GetTarget().Texture);
 			_gifMovie.AddFrame(content);
 
 			// Write the file once the last frame is in.
@@ -303,8 +303,7 @@ public sealed class GifRecorderScreen : IScreen
 
 		// Draw the recording window.
 		Texture gifTexture = Assets.Textures.Screens.GifFrame;
-		Bounds2 gifBounds = Input.ScreenBounds();
-		Vector2 gifPosition = gifBounds.GetPositionForCentering(gifTexture.Size);
+		Vector2 gifPosition = Input.ScreenBounds().GetPositionForCentering(gifTexture.Size);
 		SceneRenderer.Draw(gifTexture, gifPosition);
 		DrawLabel(TextFormatter.Normalize(Utility.PrintWrap("«" + string.Format("{0}~{1}", puzzle.Name, puzzle.Description))), gifPosition + new Vector2(795f, 1160f), Assets.Fonts.Medium, TextTiming.HeadlineColor);
 		DrawLabel(LocalizationFactory.Make(StringLookup.Get(-1969092839), string.Empty).GetText(), gifPosition + new Vector2(795f, 1203f), Assets.Fonts.Small, PuzzleCompletionScreen.TextColor);
@@ -332,7 +331,7 @@ public sealed class GifRecorderScreen : IScreen
 	{
 		// In normal puzzles a won or finished simulation keeps recording while time is not up and
 		// animations or non-idle exas remain, so the last moves play out in the file.
-		if (Puzzles.Get(SolutionData.GetPuzzleId()).Type == PuzzleType.Normal && !_sim.IsTimeUp && !IsSimulationDrawingEmpty())
+		if (Puzzles.Get(SolutionData.GetPuzzleId()).Type == PuzzleType.Normal && !_sim.IsTimeUp && !IsSimulationIdle())
 		{
 			return false;
 		}
@@ -343,7 +342,7 @@ public sealed class GifRecorderScreen : IScreen
 	/// <summary>
 	/// True if no animation is playing and every exa is idle.
 	/// </summary>
-	private bool IsSimulationDrawingEmpty()
+	private bool IsSimulationIdle()
 	{
 		if (MessageAnimations.Count == 0 && StandaloneAnimations.Count == 0)
 		{
@@ -383,13 +382,13 @@ public sealed class GifRecorderScreen : IScreen
 			_result = _sim.Step();
 
 			// Don't decrease speed while the simulation is empty.
-			if (!IsSimulationDrawingEmpty())
+			if (!IsSimulationIdle())
 			{
 				_speed--;
 				// Visible steps reset this mark. Every "stepFrame" below is floor((_elapsedTime -
-				// _lastFrameTime) * 30), the number of recorded frames since the last visible
+				// _lastStepTime) * 30), the number of recorded frames since the last visible
 				// step. For example, 3 frames later gives 0.1 s and a stepFrame of 3.
-				_lastFrameTime = _elapsedTime;
+				_lastStepTime = _elapsedTime;
 			}
 
 			foreach (ExaAction command in _result.Actions)
@@ -546,7 +545,7 @@ public sealed class GifRecorderScreen : IScreen
 		// Draw the tinted team backgrounds.
 		if (puzzle.BackgroundTint.A > 0f)
 		{
-			RenderTarget target = _simulationTarget.GetTarget();
+			RenderTarget target = _tintTarget.GetTarget();
 			Renderer.ClearTarget(target, Color.Transparent);
 			using (RenderStack.Push(target))
 			{
@@ -610,8 +609,8 @@ public sealed class GifRecorderScreen : IScreen
 				break;
 			}
 
-			bool isOwnProcess = _sim.Teams.Any(pair => pair.Key == CurrentTeam() && (object)pair.Value.Process == host);
-			bool isOpponentProcess = _sim.Teams.Any(pair => pair.Key != CurrentTeam() && (object)pair.Value.Process == host);
+			bool isOwnProcess = _sim.Teams.Any(pair => pair.Key == CurrentTeam() && pair.Value.Process == host);
+			bool isOpponentProcess = _sim.Teams.Any(pair => pair.Key != CurrentTeam() && pair.Value.Process == host);
 			if (hasGrid && !isOwnProcess)
 			{
 				// Sides are tried in order 0 to 3, and the first side with three free cells wins.
@@ -726,7 +725,7 @@ public sealed class GifRecorderScreen : IScreen
 						textTransform = new Matrix4(0.85f, 0.55f, 0f, 0f, -0.49f, 1f, 0f, 0f, 0f, 0f, 1f, 0f, 0f, 0f, 0f, 1f);
 					}
 
-					if (SolutionData.GetPuzzleId() == Puzzles.OpticalNetwork && (object)host.Sprites[0].Texture != Assets.Textures.Network.Optical.Splitter && (object)host.Sprites[0].Texture != Assets.Textures.Network.Optical.Merger)
+					if (SolutionData.GetPuzzleId() == Puzzles.OpticalNetwork && host.Sprites[0].Texture != Assets.Textures.Network.Optical.Splitter && host.Sprites[0].Texture != Assets.Textures.Network.Optical.Merger)
 					{
 						textTransform = new Matrix4(0.85f, 0.55f, 0f, 0f, -0.49f, 1f, 0f, 0f, 0f, 0f, 1f, 0f, 0f, 0f, 0f, 1f);
 					}
@@ -822,7 +821,7 @@ public sealed class GifRecorderScreen : IScreen
 		}
 
 		// Draw the links.
-		Team teamTint = CurrentTeam();
+		Team currentTeam = CurrentTeam();
 		foreach (SimHost host in _sim.Hosts)
 		{
 			if (AppInfo.BlueprintsEvolution)
@@ -847,69 +846,68 @@ public sealed class GifRecorderScreen : IScreen
 					SimHost linkHost;
 					if (i == 0)
 					{
-						count = link.CounterA.GetCount(teamTint);
+						count = link.CounterA.GetCount(currentTeam);
 						orientation = link.IndexA;
 						offset = link.OffsetA + link.HostA.DrawOffset;
 						linkHost = link.HostA;
 					}
 					else
 					{
-						count = link.CounterB.GetCount(teamTint);
+						count = link.CounterB.GetCount(currentTeam);
 						orientation = link.IndexB;
 						offset = link.OffsetB + link.HostB.DrawOffset;
 						linkHost = link.HostB;
 					}
 
-					bool isOwnProcess = _sim.Teams.Any(pair => pair.Key == CurrentTeam() && (object)pair.Value.Process == linkHost);
+					bool isOwnProcess = _sim.Teams.Any(pair => pair.Key == CurrentTeam() && pair.Value.Process == linkHost);
 					if (isOwnProcess && Puzzles.Get(SolutionData.GetPuzzleId()).Type != PuzzleType.Freeform)
 					{
-						if ((object)_sim.Teams[Team.Red].Process == linkHost)
+						if (_sim.Teams[Team.Red].Process == linkHost)
 						{
 							offset = new Vector2(3f, -2f);
 							// The red process offset follows the scroll offset along the
 							// right-facing view.
 							offset = offset + EditorScreen.ViewRight.Transform(new Vector2(_sim.ScrollOffset, 0f).ToVector3(0f)).XY;
 						}
-						else if ((object)_sim.Teams[Team.Blue].Process == linkHost)
+						else if (_sim.Teams[Team.Blue].Process == linkHost)
 						{
 							offset = new Vector2(12f, -8f);
 						}
 					}
 
-					bool isEmpty = hasGrid && !isOwnProcess;
-					LinkDirection fileOrientation = link.GetDirection(orientation);
-					if (fileOrientation != LinkDirection.None && count.HasValue())
+					bool isGridHost = hasGrid && !isOwnProcess;
+					LinkDirection direction = link.GetDirection(orientation);
+					if (direction != LinkDirection.None && count.HasValue())
 					{
-						Matrix4 matrix4 = Matrix4.Identity();
-						switch (fileOrientation)
+						Matrix4 textTransform = Matrix4.Identity();
+						switch (direction)
 						{
 							case LinkDirection.Right:
-								offset += isEmpty ? new Vector2(56f, 33f) : new Vector2(53f, 42f);
-								matrix4 = EditorScreen.ViewRight;
+								offset += isGridHost ? new Vector2(56f, 33f) : new Vector2(53f, 42f);
+								textTransform = EditorScreen.ViewRight;
 								break;
 							case LinkDirection.Down:
-								offset += isEmpty ? new Vector2(128f, 34f) : new Vector2(129f, 41f);
-								matrix4 = EditorScreen.ViewDown;
+								offset += isGridHost ? new Vector2(128f, 34f) : new Vector2(129f, 41f);
+								textTransform = EditorScreen.ViewDown;
 								break;
 							case LinkDirection.Left:
-								offset += isEmpty ? new Vector2(106f, 62f) : new Vector2(92f, 68f);
-								matrix4 = EditorScreen.ViewRight;
+								offset += isGridHost ? new Vector2(106f, 62f) : new Vector2(92f, 68f);
+								textTransform = EditorScreen.ViewRight;
 								break;
 							case LinkDirection.Up:
-								offset += isEmpty ? new Vector2(78f, 61f) : new Vector2(86f, 61f);
-								matrix4 = EditorScreen.ViewDown;
+								offset += isGridHost ? new Vector2(78f, 61f) : new Vector2(86f, 61f);
+								textTransform = EditorScreen.ViewDown;
 								break;
 						}
 
 						Vector2 position = InternalPositionToScreenSpace(orientation) + offset;
-						int value = count.GetValue();
-						string text = Utility.UcFirst(value.ToString());
+						string text = Utility.UcFirst(count.GetValue().ToString());
 						if (SolutionData.GetPuzzleId() == Puzzles.CompactLinks && host.Bounds.Size == new Index2(1, 1))
 						{
-							matrix4 *= Matrix4.CreateScale(new Vector3(0.85f, 1.05f, 1f));
+							textTransform *= Matrix4.CreateScale(new Vector3(0.85f, 1.05f, 1f));
 						}
 
-						DrawTransformedLabel(text, position, Assets.Fonts.Small, Color.White, matrix4);
+						DrawTransformedLabel(text, position, Assets.Fonts.Small, Color.White, textTransform);
 					}
 
 					// Only pass 0 draws this, so an undirected link shows its count once.
@@ -976,12 +974,12 @@ public sealed class GifRecorderScreen : IScreen
 		// Collect everything that is drawn in depth order.
 		var drawables = new List<INetworkDrawable>();
 		// Ids that FindEntity cannot resolve are left out.
-		drawables.AddRange((IEnumerable<INetworkDrawable>)DictionaryHelper.ChooseValues<EntityID, SimEntity>(hiddenEntities, id => FindEntity(id)));
+		drawables.AddRange(DictionaryHelper.ChooseValues<EntityID, SimEntity>(hiddenEntities, id => FindEntity(id)));
 		foreach (SimHost host in _sim.Hosts)
 		{
 			if (!host.IsVisible(false))
 			{
-				drawables.AddRange((IEnumerable<INetworkDrawable>)host.Registers);
+				drawables.AddRange(host.Registers);
 			}
 		}
 
@@ -1065,10 +1063,10 @@ public sealed class GifRecorderScreen : IScreen
 					// on different cells do not loop in step.
 					int seed = (byte)exaPosition.GetHashCode();
 					int loopFrame = (int)(_frame + seed);
-					int stepFrame = (int)Math.Floor((_elapsedTime - _lastFrameTime) * 30f);
-					ExaSpriteSet sprites = ExaSprites.Get(exa, teamTint);
+					int stepFrame = (int)Math.Floor((_elapsedTime - _lastStepTime) * 30f);
+					ExaSpriteSet sprites = ExaSprites.Get(exa, currentTeam);
 					Texture[] frames = sprites.Idle;
-					Maybe<Texture[]> effect = (Maybe<Texture[]>)EmptyHolder.None;
+					Maybe<Texture[]> effect = EmptyHolder.None;
 					Vector2 effectOffset = Vector2.Zero;
 					int animationLength = 0;
 					bool loops = false;
@@ -1106,7 +1104,7 @@ public sealed class GifRecorderScreen : IScreen
 					}
 					else if (exa.State == ExaState.Entering)
 					{
-						effect = (Maybe<Texture[]>)Assets.Textures.Exa.Effects.Spawn;
+						effect = Assets.Textures.Exa.Effects.Spawn;
 						effectOffset = new Vector2(170f, 66f);
 						animationLength = effect.GetValue().Length;
 						// A held file stays hidden on the first frame of the spawn effect.
@@ -1114,7 +1112,7 @@ public sealed class GifRecorderScreen : IScreen
 					}
 					else if (exa.State == ExaState.Leaving)
 					{
-						effect = (Maybe<Texture[]>)Assets.Textures.Exa.Effects.Despawn;
+						effect = Assets.Textures.Exa.Effects.Despawn;
 						effectOffset = new Vector2(170f, 66f);
 						animationLength = effect.GetValue().Length;
 					}
@@ -1132,7 +1130,7 @@ public sealed class GifRecorderScreen : IScreen
 					SceneRenderer.State().Parameters.Y = 0f;
 
 					// This reset to Idle ends the hold on crashing exas in AnimateSimulation, and
-					// it lets IsSimulationDrawingEmpty report true again.
+					// it lets IsSimulationIdle report true again.
 					if (exa.State != ExaState.Idle && stepFrame >= animationLength)
 					{
 						exa.State = ExaState.Idle;
@@ -1143,9 +1141,9 @@ public sealed class GifRecorderScreen : IScreen
 					{
 						// Heads are stored in pairs per facing: index 2·facing for an active exa
 						// and the next one for an inactive exa.
-						Texture head = (exa.Team == teamTint ? Assets.Textures.Exa.OwnHeads : Assets.Textures.Exa.OtherHeads)[2 * exa.Facing + (exa.IsActive ? 0 : 1)];
+						Texture head = (exa.Team == currentTeam ? Assets.Textures.Exa.OwnHeads : Assets.Textures.Exa.OtherHeads)[2 * exa.Facing + (exa.IsActive ? 0 : 1)];
 						Texture eyes;
-						if (exa.Team == teamTint)
+						if (exa.Team == currentTeam)
 						{
 							eyes = isCrashing ? Assets.Textures.Exa.OwnCrashEyes : Assets.Textures.Exa.OwnEyes;
 						}
@@ -1180,10 +1178,10 @@ public sealed class GifRecorderScreen : IScreen
 					// Draw the action effects.
 					foreach (ExaAction action in _result.Actions)
 					{
-						Texture[] sourceFrames = ExaSprites.GetActionFrames(action.Exa, teamTint);
-						Texture[] targetFrames = ExaSprites.GetHitFrames(action.Exa, teamTint);
+						Texture[] sourceFrames = ExaSprites.GetActionFrames(action.Exa, currentTeam);
+						Texture[] targetFrames = ExaSprites.GetHitFrames(action.Exa, currentTeam);
 						Vector2 actionOffset = action.Exa.Team == Team.Neutral ? new Vector2(0f, 27f) : new Vector2(-1f, 4f);
-						if ((object)exa == action.Exa)
+						if (exa == action.Exa)
 						{
 							if (stepFrame >= 0 && stepFrame < sourceFrames.Length)
 							{
@@ -1191,7 +1189,7 @@ public sealed class GifRecorderScreen : IScreen
 								SceneRenderer.Draw(sourceFrame, drawPosition + sourceFrame.Offset + facingOffset + actionOffset);
 							}
 						}
-						else if ((Maybe<SimExa>)exa == action.Target)
+						else if (exa == action.Target)
 						{
 							// A hit starts 6 frames after the action, so it lands after the source
 							// effect.
@@ -1226,7 +1224,7 @@ public sealed class GifRecorderScreen : IScreen
 				}
 				else if (Utility.TryCast<SimEntity, SimFile>(entity, out file))
 				{
-					int stepFrame = (int)Math.Floor((_elapsedTime - _lastFrameTime) * 30f);
+					int stepFrame = (int)Math.Floor((_elapsedTime - _lastStepTime) * 30f);
 					// A dropped file and its name stay hidden for the first 3 frames after the
 					// step.
 					if (!file.IsJustDropped || stepFrame >= 3)
@@ -1247,39 +1245,39 @@ public sealed class GifRecorderScreen : IScreen
 				// Draw the entity's name.
 				if ((exa == null || exa.Team == CurrentTeam()) && !isHidden)
 				{
-					TextFont pixelFont = GameConstants.LabelFont();
-					TextFont pixelFont2 = Assets.Fonts.Tiny;
+					TextFont nameFont = GameConstants.LabelFont();
+					TextFont valueFont = Assets.Fonts.Tiny;
 					string text = Utility.PrintWrap(entity.GetDisplayName(CurrentTeam()));
-					Maybe<string> characters = (Maybe<string>)EmptyHolder.None;
+					Maybe<string> valueText = EmptyHolder.None;
 					if (exa != null && exa.LastValue.HasValue())
 					{
 						ExaValue exaValue = exa.LastValue.GetValue();
-						characters = (Maybe<string>)exaValue.ToDisplayString(false);
+						valueText = exaValue.ToDisplayString(false);
 					}
 
-					if (!characters.HasValue() && exa != null)
+					if (!valueText.HasValue() && exa != null)
 					{
 						foreach (MessageAnimation messageAnimation in MessageAnimations)
 						{
-							if ((object)messageAnimation.To == exa)
+							if (messageAnimation.To == exa)
 							{
-								characters = (Maybe<string>)messageAnimation.FromMessage.ToDisplayString(false);
+								valueText = messageAnimation.FromMessage.ToDisplayString(false);
 								break;
 							}
 						}
 					}
 
-					if (characters.HasValue())
+					if (valueText.HasValue())
 					{
-						characters = (Maybe<string>)characters.GetValue().Replace("\n", string.Empty);
+						valueText = valueText.GetValue().Replace("\n", string.Empty);
 						// Line breaks are removed and anything over 7 characters is cut. For
 						// example, "ABCDEFGHIJ" shows as "<ABCDEFG...>".
-						if (characters.GetValue().Length > 7)
+						if (valueText.GetValue().Length > 7)
 						{
-							characters = (Maybe<string>)(characters.GetValue().Substring(0, 7) + "...");
+							valueText = valueText.GetValue().Substring(0, 7) + "...";
 						}
 
-						characters = (Maybe<string>)string.Format("<{0}>", characters.GetValue());
+						valueText = string.Format("<{0}>", valueText.GetValue());
 					}
 
 					float offset = 160f;
@@ -1300,17 +1298,17 @@ public sealed class GifRecorderScreen : IScreen
 						text = text.Substring(0, 8);
 					}
 
-					Vector2 offset2 = new Vector2(position.X + EditorScreen.TileSize.X * 0.5f + 1f, position.Y + offset);
-					Bounds2 textBounds = SceneRenderer.MeasureText(text, offset2, pixelFont, TextAlignment.Center, 1f, 0.6f, float.MaxValue, float.MaxValue);
-					if (characters.HasValue())
+					Vector2 namePosition = new Vector2(position.X + EditorScreen.TileSize.X * 0.5f + 1f, position.Y + offset);
+					Bounds2 textBounds = SceneRenderer.MeasureText(text, namePosition, nameFont, TextAlignment.Center, 1f, 0.6f, float.MaxValue, float.MaxValue);
+					if (valueText.HasValue())
 					{
-						Bounds2 secondBounds = SceneRenderer.MeasureText(characters.GetValue(), offset2, pixelFont2, TextAlignment.Center, 1f, 0.6f, float.MaxValue, float.MaxValue);
-						if (secondBounds.Width > textBounds.Width)
+						Bounds2 valueBounds = SceneRenderer.MeasureText(valueText.GetValue(), namePosition, valueFont, TextAlignment.Center, 1f, 0.6f, float.MaxValue, float.MaxValue);
+						if (valueBounds.Width > textBounds.Width)
 						{
 							// When the value line is wider than the name, the box takes the
 							// value's width. The extra 29 makes room for the second line.
-							textBounds.Min.X = secondBounds.Min.X;
-							textBounds.Max.X = secondBounds.Max.X + 1f;
+							textBounds.Min.X = valueBounds.Min.X;
+							textBounds.Max.X = valueBounds.Max.X + 1f;
 						}
 
 						textBounds.Max.Y += 29f;
@@ -1323,21 +1321,21 @@ public sealed class GifRecorderScreen : IScreen
 					if (isLocked)
 					{
 						textBounds = textBounds.Expanded(10f, 0f);
-						offset2.X -= 12f;
+						namePosition.X -= 12f;
 					}
 
 					// Draw a slim transparent box behind the name.
 					SceneRenderer.DrawQuad(Color.Black.WithAlpha(0.6f), textBounds.Expanded(16f, 0f));
-					DrawLabel(text, offset2, GameConstants.LabelFont(), Color.White);
+					DrawLabel(text, namePosition, GameConstants.LabelFont(), Color.White);
 
 					if (isLocked)
 					{
 						SceneRenderer.DrawTextureColored(Assets.Textures.Interface.LockIcon, Color.White, textBounds.GetEdgePosition(Direction.Top) + new Vector2(-15f, 6f));
 					}
 
-					if (characters.HasValue())
+					if (valueText.HasValue())
 					{
-						DrawLabel(characters.GetValue(), offset2 + new Vector2(0f, 33f), pixelFont2, Color.White);
+						DrawLabel(valueText.GetValue(), namePosition + new Vector2(0f, 33f), valueFont, Color.White);
 					}
 				}
 			}
@@ -1358,13 +1356,13 @@ public sealed class GifRecorderScreen : IScreen
 
 				if (SolutionData.GetPuzzleId() == Puzzles.SignalExit)
 				{
-					foreach (StandaloneAnimation smallFunction in StandaloneAnimations)
+					foreach (StandaloneAnimation animation in StandaloneAnimations)
 					{
-						if (smallFunction.Frames == Assets.Textures.Network.Animations.Signal.Exit)
+						if (animation.Frames == Assets.Textures.Network.Animations.Signal.Exit)
 						{
 							// Half a sine wave over the animation length. It is 0 at the start, 1
 							// halfway through and 0 again at the end.
-							SceneRenderer.State().Parameters.Y = (float)Math.Sin(smallFunction.Time * 30f / smallFunction.Frames.Length * Math.PI);
+							SceneRenderer.State().Parameters.Y = (float)Math.Sin(animation.Time * 30f / animation.Frames.Length * Math.PI);
 						}
 					}
 				}
@@ -1383,7 +1381,7 @@ public sealed class GifRecorderScreen : IScreen
 				// Draw the value on the bottom.
 				if (register.Kind == RegisterKind.Readable)
 				{
-					ExaValue exaValue = _sim.GetScenario().GetRegisterValue(register, false, teamTint, false);
+					ExaValue exaValue = _sim.GetScenario().GetRegisterValue(register, false, currentTeam, false);
 					string text;
 					if (exaValue.HasIntValue() && SolutionData.GetPuzzleId() == Puzzles.DelayCounter && register.Name == "Delay")
 					{
@@ -1407,14 +1405,14 @@ public sealed class GifRecorderScreen : IScreen
 			}
 		}
 
-		foreach (StandaloneAnimation smallFunction in StandaloneAnimations)
+		foreach (StandaloneAnimation animation in StandaloneAnimations)
 		{
 			// FramesToSkip holds frame 0 for that many ticks, which delays the visible animation.
 			// The impact effect uses 3, a delay of 0.1 s.
-			int frameIndex = Utility.Clamp((int)(smallFunction.Time * 30f) - smallFunction.FramesToSkip, 0, smallFunction.Frames.Length - 1);
-			Texture frame = smallFunction.Frames[frameIndex];
-			SceneRenderer.DrawScaled(frame, Color.White, smallFunction.Start + frame.Offset * smallFunction.Scale, frame.Size * smallFunction.Scale);
-			smallFunction.Time += delta;
+			int frameIndex = Utility.Clamp((int)(animation.Time * 30f) - animation.FramesToSkip, 0, animation.Frames.Length - 1);
+			Texture frame = animation.Frames[frameIndex];
+			SceneRenderer.DrawScaled(frame, Color.White, animation.Start + frame.Offset * animation.Scale, frame.Size * animation.Scale);
+			animation.Time += delta;
 		}
 
 		// An animation is removed once its frames and its skipped ticks have all elapsed.
@@ -1547,8 +1545,8 @@ public sealed class GifRecorderScreen : IScreen
 
 		foreach (SimHost host in hosts)
 		{
-			bool isOwnProcess = _sim.Teams.Any(pair => pair.Key == CurrentTeam() && (object)pair.Value.Process == host);
-			bool isOpponentProcess = _sim.Teams.Any(pair => pair.Key != CurrentTeam() && (object)pair.Value.Process == host);
+			bool isOwnProcess = _sim.Teams.Any(pair => pair.Key == CurrentTeam() && pair.Value.Process == host);
+			bool isOpponentProcess = _sim.Teams.Any(pair => pair.Key != CurrentTeam() && pair.Value.Process == host);
 			Action<bool> drawLinkMarkers = isBelow =>
 			{
 				if (!host.IsVertical)
@@ -1584,7 +1582,7 @@ public sealed class GifRecorderScreen : IScreen
 					drawLinkMarkers(false);
 				}
 			}
-			else if ((object)_sim.Teams[Team.Red].Process == host && !host.IsHidden)
+			else if (_sim.Teams[Team.Red].Process == host && !host.IsHidden)
 			{
 				if (isOwnProcess)
 				{
@@ -1619,7 +1617,7 @@ public sealed class GifRecorderScreen : IScreen
 					draw(Assets.Textures.Network.Solo.RedStation, hostPosition + new Vector2(-217f, -96f), SamplerState.None);
 				}
 			}
-			else if ((object)_sim.Teams[Team.Blue].Process == host)
+			else if (_sim.Teams[Team.Blue].Process == host)
 			{
 				if (isOwnProcess)
 				{
@@ -1683,7 +1681,7 @@ public sealed class GifRecorderScreen : IScreen
 
 			if (!frontLayer && isOpponentProcess)
 			{
-				bool isRed = (object)_sim.Teams[Team.Red].Process == host;
+				bool isRed = _sim.Teams[Team.Red].Process == host;
 				Vector2 noticePosition = hostPosition + (isRed ? new Vector2(115f, -29f) : new Vector2(111f, -28f));
 				string notice = (string)LocalizationFactory.Make(StringLookup.Get(-1969092678), string.Empty);
 				DrawTransformedLabel(notice, noticePosition + new Vector2(170f, 87f), Assets.Fonts.Notice, Color.FromHex(0x85CBE2), EditorScreen.ViewDown);
@@ -1756,8 +1754,7 @@ public sealed class GifRecorderScreen : IScreen
 	public Team CurrentTeam()
 	{
 		// In battles, order 0 records red, 1 blue, 2 red, and so on.
-		int simulationOrder = _simulationOrder;
-		if (_sim.GetPuzzleType() == PuzzleType.Battle && simulationOrder % 2 == 1)
+		if (_sim.GetPuzzleType() == PuzzleType.Battle && _simulationOrder % 2 == 1)
 		{
 			return Team.Blue;
 		}
@@ -1768,7 +1765,7 @@ public sealed class GifRecorderScreen : IScreen
 	/// <summary>
 	/// Creates the simulation that is recorded.
 	/// </summary>
-	private void PreparePerFrame()
+	private void CreateRecordedSimulation()
 	{
 		// Drop the exas if the solution holds more than the process host can.
 		if (SolutionData.Exas.Count > _sim.Teams[Team.Red].Process.GetCapacity())
@@ -1814,8 +1811,7 @@ public sealed class GifRecorderScreen : IScreen
 	/// <param name="position">The position to draw on.</param>
 	private void DrawTileOverlay(Texture image, Color color, Index2 position)
 	{
-		Vector2 pixelPosition = InternalPositionToScreenSpace(position);
-		SceneRenderer.DrawTextureColored(image, color, pixelPosition);
+		SceneRenderer.DrawTextureColored(image, color, InternalPositionToScreenSpace(position));
 	}
 
 	/// <summary>
@@ -1867,34 +1863,34 @@ public sealed class GifRecorderScreen : IScreen
 	{
 		// A red-mean weighted colour distance. Green weighs 4, and red and blue weigh between 2
 		// and 3 depending on the average red. The average is integer-divided before it is stored.
-		Func<int, int, int, int, int, int, float> calculateDelta = (myX, myY, myZ, byteR, byteG, byteB) =>
+		Func<int, int, int, int, int, int, float> calculateDelta = (r1, g1, b1, r2, g2, b2) =>
 		{
-			float averageRed = (myX + byteR) / 2;
-			float redDelta = myX - byteR;
-			float greenDelta = myY - byteG;
-			float blueDelta = myZ - byteB;
+			float averageRed = (r1 + r2) / 2;
+			float redDelta = r1 - r2;
+			float greenDelta = g1 - g2;
+			float blueDelta = b1 - b2;
 			return (2f + averageRed / 256f) * redDelta * redDelta + 4f * greenDelta * greenDelta + (2f + (256f - averageRed) / 256f) * blueDelta * blueDelta;
 		};
 		var files = Directory.EnumerateFiles(@"C:\Users\Casey\OneDrive\Explorer\problems\Burbank\Burbank\vignettes", @"*.webp");
 		foreach (string file in files)
 		{
-			PixelImage texture = Renderer.LoadImage(file, false).GetValue();
+			PixelImage image = Renderer.LoadImage(file, false).GetValue();
 
-			int paletteByteIndex = 0;
+			int nextPaletteIndex = 0;
 			var paletteDictionary = new Dictionary<Tuple<byte, byte, byte>, int>();
 			bool isPaletteFull = false;
 			// The image is scanned column by column. Up to 256 distinct colours are collected in
 			// order of first appearance. With fewer colours, the unused palette entries stay zero.
-			for (int i = 0; i < texture.Width() && !isPaletteFull; i++)
+			for (int i = 0; i < image.Width() && !isPaletteFull; i++)
 			{
-				for (int j = 0; j < texture.Height() && !isPaletteFull; j++)
+				for (int j = 0; j < image.Height() && !isPaletteFull; j++)
 				{
-					PackedColor tile = texture.GetPixel(i, j);
-					var key = new Tuple<byte, byte, byte>(tile.R, tile.G, tile.B);
+					PackedColor pixel = image.GetPixel(i, j);
+					var key = new Tuple<byte, byte, byte>(pixel.R, pixel.G, pixel.B);
 					if (!paletteDictionary.ContainsKey(key))
 					{
-						paletteDictionary[key] = paletteByteIndex;
-						paletteByteIndex++;
+						paletteDictionary[key] = nextPaletteIndex;
+						nextPaletteIndex++;
 
 						// There are too many colors; stop collecting.
 						if (paletteDictionary.Count == 256)
@@ -1916,7 +1912,7 @@ public sealed class GifRecorderScreen : IScreen
 
 			// 128³ = 2,097,152 entries. Each axis steps by 2 levels (0 to 254), and the index is x
 			// + y·128 + z·16384, with x as red.
-			byte[] compressedBytes = new byte[128 * 128 * 128];
+			byte[] lookupTable = new byte[128 * 128 * 128];
 			for (int x = 0; x < 128; x++)
 			{
 				for (int y = 0; y < 128; y++)
@@ -1924,7 +1920,7 @@ public sealed class GifRecorderScreen : IScreen
 					for (int z = 0; z < 128; z++)
 					{
 						// Find the palette color closest to this color.
-						int colorByteMatched = 0;
+						int closestIndex = 0;
 						float lowestDelta = calculateDelta(x * 2, y * 2, z * 2, paletteBytes[0], paletteBytes[1], paletteBytes[2]);
 						for (int i = 1; i < 256; i++)
 						{
@@ -1932,12 +1928,12 @@ public sealed class GifRecorderScreen : IScreen
 							// The comparison is strict, so ties keep the lower palette index.
 							if (thisDelta < lowestDelta)
 							{
-								colorByteMatched = i;
+								closestIndex = i;
 								lowestDelta = thisDelta;
 							}
 						}
 
-						compressedBytes[x + y * 128 + z * 128 * 128] = (byte)colorByteMatched;
+						lookupTable[x + y * 128 + z * 128 * 128] = (byte)closestIndex;
 					}
 				}
 			}
@@ -1947,7 +1943,7 @@ public sealed class GifRecorderScreen : IScreen
 				// The file holds the raw palette followed by the zlib-compressed table, beside the
 				// source image with a .gif extension.
 				writer.Write(paletteBytes);
-				writer.Write(Ionic.Zlib.ZlibStream.CompressBuffer(compressedBytes));
+				writer.Write(Ionic.Zlib.ZlibStream.CompressBuffer(lookupTable));
 			}
 		}
 	}
@@ -2007,7 +2003,7 @@ public sealed class GifRecorderScreen : IScreen
 		SceneRenderer.State().Parameters.Y = 0f;
 		SceneRenderer.DrawScaled(icon, color, position + new Vector2(23f, 17f) * scale, icon.Size * scale);
 		// The overlay is drawn only on the puzzle's own file background.
-		if (SolutionData.GetPuzzleId() == Puzzles.OverlayFiles && (object)background == puzzle.FileTexture)
+		if (SolutionData.GetPuzzleId() == Puzzles.OverlayFiles && background == puzzle.FileTexture)
 		{
 			SceneRenderer.DrawScaled(Assets.Textures.Network.Overlays.File, Color.White, position, Assets.Textures.Network.Overlays.File.Size * scale);
 		}
