@@ -176,7 +176,7 @@ public sealed class OperandAccessor
     /// First neighbour, in adjacency order, that has a value in memory and that Sim.CanSteal
     /// allows. Order decides which one when several qualify.
     /// </summary>
-    public Maybe<SimExa> FindAvailableExecutor()
+    public Maybe<SimExa> FindMemorySource()
     {
         foreach (var n in this.adjacency)
         {
@@ -243,7 +243,7 @@ public sealed class OperandAccessor
         if (target.EqualsRegister(Register.M))
         {
             this.exa.lastMemory = SimExaMemory.Reading;
-            if (!this.GetCarry() && !op.EqualsRegister(Register.M) && this.FindAvailableExecutor().HasValue())
+            if (!this.GetCarry() && !op.EqualsRegister(Register.M) && this.FindMemorySource().HasValue())
             {
                 return true;
             }
@@ -310,7 +310,7 @@ public sealed class OperandAccessor
                 // carry and queues a message animation. It throws when no neighbour is available,
                 // the same condition CanAccess checks.
                 case Register.M:
-                    if (DictionaryHelper.TryGetValue<SimExa>(this.FindAvailableExecutor(), out var n) && DictionaryHelper.TryGetValue<ExaValue>(n.memory, out var message))
+                    if (DictionaryHelper.TryGetValue<SimExa>(this.FindMemorySource(), out var n) && DictionaryHelper.TryGetValue<ExaValue>(n.memory, out var message))
                     {
                         n.lastMemory = SimExaMemory.None;
                         n.memory = EmptyHolder.None;
